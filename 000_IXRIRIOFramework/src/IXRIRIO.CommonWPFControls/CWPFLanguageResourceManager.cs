@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml.Linq;
+
+namespace IXRIRIO.CommonWPFControls
+{
+    /// <summary>
+    /// Language strings of one language file in the program's folder:
+    /// &lt;Languages&gt;&lt;String key="..." en="..." de="..."/&gt;&lt;/Languages&gt;.
+    /// </summary>
+    public class CWPFLanguageResourceManager
+    {
+        /// <summary>
+        /// Language used when a string has no text in the current language.
+        /// </summary>
+        private const string DEFAULT_LANGUAGE = "en";
+
+        /// <summary>
+        /// key -> (language code -> text)
+        /// </summary>
+        private Dictionary<string, Dictionary<string, string>> m_strings = new Dictionary<string, Dictionary<string, string>>();
+
+        /// <summary>
+        /// current language code
+        /// </summary>
+        private string m_strLanguage = DEFAULT_LANGUAGE;
+
+        /// <summary>
+        /// Raised after the language has changed.
+        /// </summary>
+        public event EventHandler languageChangedEvent;
+
+        /// <summary>
+        /// Loads the language file; a relative name is taken from the program's folder.
+        /// </summary>
+        public CWPFLanguageResourceManager(string a_strFileName)
+        {
+            string l_strPath = Path.Combine(AppContext.BaseDirectory, a_strFileName);
+            foreach (XElement l_string in XDocument.Load(l_strPath).Root.Elements("String"))
+            {
+                Dictionary<string, string> l_texts = new Dictionary<string, string>();
+                foreach (XAttribute l_attribute in l_string.Attributes())
+                {
+                    if (l_attribute.Name.LocalName != "key")
+                    {
+                        l_texts[l_attribute.Name.LocalName] = l_attribute.Value;
+                    }
+                }
+                m_strings[(string)l_string.Attribute("key")] = l_texts;
+            }
+        }
+
+        /// <summary>
+        /// The text of a key in the current language (or English), null for an unknown key.
+        /// </summary>
+        public string getString(string a_strKey)
+        {
+            Dictionary<string, string> l_texts;
+            if (a_strKey == null || !m_strings.TryGetValue(a_strKey, out l_texts))
+            {
+                return null;
+            }
+            string l_strText;
+            if (l_texts.TryGetValue(m_strLanguage, out l_strText) || l_texts.TryGetValue(DEFAULT_LANGUAGE, out l_strText))
+            {
+                return l_strText;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The current language code.
+        /// </summary>
+        public string getLanguage()
+        {
+            return m_strLanguage;
+        }
+
+        /// <summary>
+        /// Sets the current language code and tells the listeners when it changed.
+        /// </summary>
+        public void setLanguage(string a_strLanguage)
+        {
+            if (string.IsNullOrEmpty(a_strLanguage) || a_strLanguage == m_strLanguage)
+            {
+                return;
+            }
+            m_strLanguage = a_strLanguage;
+            if (languageChangedEvent != null)
+            {
+                languageChangedEvent(this, EventArgs.Empty);
+            }
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using IXRIRIO.TrovisView4Logic;
+using IXRIRIO.TV4Interfaces;
+
+namespace IXRIRIO.TrovisLogic.Database
+{
+    /// <summary>
+    /// The program's database: a module database with the program's services.
+    /// </summary>
+    public class CTrovisDatabase : CTV4BaseDatabase
+    {
+        /// <summary>
+        /// constructor
+        /// </summary>
+        public CTrovisDatabase(string a_strModuleFile) : base(a_strModuleFile)
+        {
+        }
+
+        /// <summary>
+        /// The message box provider modules ask questions through.
+        /// </summary>
+        public IMessageBoxProvider messageBoxProvider { get; set; }
+
+        /// <summary>
+        /// "MessageBoxProvider": the message box provider.
+        /// </summary>
+        public override object getAdditionalValue(string a_strKey)
+        {
+            if (a_strKey == "MessageBoxProvider")
+            {
+                return messageBoxProvider;
+            }
+            return base.getAdditionalValue(a_strKey);
+        }
+    }
+}
