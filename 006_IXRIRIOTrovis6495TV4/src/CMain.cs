@@ -417,13 +417,12 @@ namespace IXRIRIO.Trovis6495_TV4
             }
             finally
             {
-                // These detach calls run before the null check, so they assume the adapter was
-                // fetched. Removing a new delegate of the same static method still detaches the
-                // earlier one, because delegate equality compares the target and the method.
-                communication.readAsyncResultEvent -= new ReadResultEventHandler(communication_readAsyncResultEvent);
-                communication.errorResultEvent -= new ErrorEventHandler(communication_errorResultEvent);
+                // Removing a new delegate of the same static method still detaches the earlier
+                // one, because delegate equality compares the target and the method.
                 if (communication != null)
                 {
+                    communication.readAsyncResultEvent -= new ReadResultEventHandler(communication_readAsyncResultEvent);
+                    communication.errorResultEvent -= new ErrorEventHandler(communication_errorResultEvent);
                     ((IDisposable)communication).Dispose();
                 }
             }
@@ -744,9 +743,9 @@ namespace IXRIRIO.Trovis6495_TV4
         }
 
         /// <summary>
-        /// a_Data[0] holds the number of conditions. Each condition is a value, a reference, and,
-        /// only when they are equal, a count followed by that many target and value pairs. When
-        /// they are not equal, no count follows, so the layout changes with the data.
+        /// a_Data[0] holds the number of conditions. Each condition is a value, a reference, a
+        /// count and that many target and value pairs; the pairs are written only when the value
+        /// equals the reference, and skipped otherwise, so the layout is fixed.
         /// </summary>
         public static CSimpleActionResult setzeParameterInAbhaengigkeitVonParameterwert(IList<ITreeItem> a_Data, IApplicationInfo a_info, IList<IDelayedOperation> a_delayedOperations)
         {
@@ -756,15 +755,16 @@ namespace IXRIRIO.Trovis6495_TV4
                 double dParam = a_Data[nNdx].doubleValue; nNdx++;
                 double dParamRef = a_Data[nNdx].doubleValue; nNdx++;
 
-                if (dParam == dParamRef)
+                //lese und setze eine definierte anzahl von Parameter
+                double dAnzahlParameter = a_Data[nNdx].doubleValue; nNdx++;
+                for (int j = 0; j < dAnzahlParameter; j++)
                 {
-                    //lese und setze eine definierte anzahl von Parameter
-                    double dAnzahlParameter = a_Data[nNdx].doubleValue; nNdx++;
-                    for (int j = 0; j < dAnzahlParameter; j++)
+                    ITreeItem FlagToChange = a_Data[nNdx]; nNdx++;
+                    if (dParam == dParamRef)
                     {
-                        ITreeItem FlagToChange = a_Data[nNdx]; nNdx++;
-                        FlagToChange.doubleValue = a_Data[nNdx].doubleValue; nNdx++;
+                        FlagToChange.doubleValue = a_Data[nNdx].doubleValue;
                     }
+                    nNdx++;
                 }
             }
 
