@@ -6,9 +6,7 @@ using System.Runtime.Serialization;
 using System.Threading;
 using IXRIRIO.BaseInterfacesAndTypes;
 using IXRIRIO.CommonWPFControls;
-using IXRIRIO.IOMLib;
 using IXRIRIO.KTCommonClasses;
-using IXRIRIO.LanguageResourceManager;
 using IXRIRIO.PureBaseTools;
 
 

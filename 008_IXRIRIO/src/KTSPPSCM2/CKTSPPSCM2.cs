@@ -5,7 +5,6 @@ using IXRIRIO.BaseInterfacesAndTypes;
 using IXRIRIO.GenericSCM2;
 //
 using IXRIRIO.CommonWPFControls;
-using IXRIRIO.BaseResourceManager;
 using System.Windows.Controls;
 using System.Windows;
 using Microsoft.Win32;

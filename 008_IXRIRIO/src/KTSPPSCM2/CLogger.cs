@@ -10,6 +10,11 @@ namespace IXRIRIO.KTSPPSCM2 {
     /// </summary>
     public class CLogger : System.IDisposable
     {
+        /// <summary>
+        /// Priorities passed to Log.
+        /// </summary>
+        public enum KMessageAboveLevel { LevelDebug = 10 }
+
         private System.IO.StreamWriter w;
         private string m_strFilename;
         public CLogger(string strFilename)

@@ -16,6 +16,10 @@ namespace IXRIRIO.KTSPPSCM2
 	/// </summary>
 	internal class CWriteThread : CCommThread
 	{
+		/// <summary>
+		/// Result of a write step; kOK is 1, as CKTCommItem.WriteData returns on success.
+		/// </summary>
+		public enum Eresult { kError = 0, kOK = 1 }
 		private Dictionary<string, CKTCommItem> m_KTCommItems;
 		private List<string> m_DoneList;
 		public List<C55xxBlock> m_55xxHRBlocks;
