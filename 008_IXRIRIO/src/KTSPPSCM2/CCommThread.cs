@@ -273,7 +273,6 @@ namespace IXRIRIO.KTSPPSCM2
                         if (gerät[2] < 121)
                         {
                             m_ktsppscm.TestAndPackAbbild(ref bytes);
-                            Buffer.BlockCopy(m_ktsppscm.m_aDatentraegerabbild, 0, bytes, 1, m_ktsppscm.m_aDatentraegerabbild.Length);
                         }
                         else
                         {

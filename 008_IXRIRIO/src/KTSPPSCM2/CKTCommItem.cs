@@ -150,7 +150,7 @@ namespace IXRIRIO.KTSPPSCM2
                 {
                     // The dialog shows the failing element first; the exception is then rethrown
                     // so the caller still sees the failure.
-                    MessageBox.Show("Element id=" + id + "\r\n" + err.ToString());
+                    showMessage("Element id=" + id + "\r\n" + err.ToString());
                     throw;
                 }
             }
@@ -611,7 +611,7 @@ namespace IXRIRIO.KTSPPSCM2
             }
             catch (Exception ex)
             {
-                MessageBox.Show("Element id=" + id + "\r\n" + ex.ToString());
+                showMessage("Element id=" + id + "\r\n" + ex.ToString());
             }
         }
 
@@ -774,8 +774,8 @@ namespace IXRIRIO.KTSPPSCM2
                         {
                             // register + 1 is added !
                             m_registers.Add(uiPOS + 1);
-                            m_masks.Add(0x00ff);
-                            m_masks.Add(0x00ff);
+                            m_masks.Add(0xff00);
+                            m_masks.Add(0xff00);
                             m_bMustReadBeforeWrite = false;
                         }
                         else
@@ -824,8 +824,8 @@ namespace IXRIRIO.KTSPPSCM2
                         {
                             // register + 1 is added !
                             m_registers.Add(uiPOS + 1);
-                            m_masks.Add(0x00ff);
-                            m_masks.Add(0x00ff);
+                            m_masks.Add(0xff00);
+                            m_masks.Add(0xff00);
                             m_bMustReadBeforeWrite = false;
                         }
                         break;
@@ -1117,7 +1117,7 @@ namespace IXRIRIO.KTSPPSCM2
                         }
                         catch (Exception err)
                         {
-                            MessageBox.Show(err.Message);
+                            showMessage(err.Message);
                         }
                     }
                     theList.Add(block);
@@ -1654,7 +1654,7 @@ namespace IXRIRIO.KTSPPSCM2
             catch (Exception err)
             {
                 // Any exception is shown to the user and reported as -1.
-                MessageBox.Show(err.Message);
+                showMessage(err.Message);
             }
             return -1;
         }
@@ -1930,9 +1930,8 @@ namespace IXRIRIO.KTSPPSCM2
                                 break;
                             }
                         }
-                        // The bytes are moved down by one for a high-byte start. Only nSub bytes
-                        // are moved, and the subtype is usually empty, so mostly nothing moves.
-                        Array.Copy(pValues, (m_bLowByte ? 0 : 1), pValues, 0, nSub);
+                        // The two value bytes are moved down by one for a high-byte start.
+                        Array.Copy(pValues, (m_bLowByte ? 0 : 1), pValues, 0, 2);
                         m_Logger.Log("GetValue : item : " + m_strID + " nSub=" + nSub.ToString() + "   byteArray length=" + pValues.Length.ToString() + " registers count=" + numOffset.ToString()+"  "+ m_bLowByte.ToString(), 10);
                         // This reads the first two bytes as a little-endian unsigned 16-bit value.
                         m_strValue = BitConverter.ToUInt16(pValues, 0).ToString();
@@ -2062,7 +2061,7 @@ namespace IXRIRIO.KTSPPSCM2
                                 break;
                             }
                         }
-                        Array.Copy(pValues, (m_bLowByte ? 0 : 1), pValues, 0, nSub);
+                        Array.Copy(pValues, (m_bLowByte ? 0 : 1), pValues, 0, 2);
                         ushort usValue = BitConverter.ToUInt16(pValues, 0);
                         string val = "";
                         // The high byte is the month and the low byte the day, converted to a day
@@ -2095,14 +2094,14 @@ namespace IXRIRIO.KTSPPSCM2
                         }
                         Array.Copy(pValues, (m_bLowByte ? 0 : 1), pValues, 0, nSub);
                         m_Logger.Log("GetValue : item : " + m_strID + " nSub=" + nSub.ToString() + "   byteArray length=" + pValues.Length.ToString() + " registers count=" + numOffset.ToString() + "  " + m_bLowByte.ToString(), 10);
-                        // The text ends at the first zero byte, with at most nSub characters.
-                        int nEnd = Array.IndexOf(pValues, (byte)0);
                         // A never-written area, all 0xff, reads as empty text.
                         if (pValues.Where(el => el == 255).ToArray().Length == numOffset*2 )
                         {
                             m_Logger.Log("Item : "+m_strID+" consists of 0xff bytes", 10);
                             Array.Clear(pValues, 0, pValues.Length);
                         }
+                        // The text ends at the first zero byte, with at most nSub characters.
+                        int nEnd = Array.IndexOf(pValues, (byte)0);
                         if (nEnd < 0)
                         {
                             nEnd = nSub + 1;
@@ -2738,7 +2737,8 @@ namespace IXRIRIO.KTSPPSCM2
                         else
                         {
                             // For a high-byte start each register gets one byte of the value: the
-                            // low byte to the first register, the high byte to the second.
+                            // low byte to the high half of the first register, the high byte to the
+                            // low half of the second.
                             Byte[] pBuffer = new byte[2];
                             int iCount = 2;
                             Array.Copy(BitConverter.GetBytes(nVal), 0, pBuffer, 0, iCount);
@@ -2746,7 +2746,7 @@ namespace IXRIRIO.KTSPPSCM2
                             {
                                 usValue = 0;
                                 m_DataMap.TryGetValue(m_registers[0], out usValue);
-                                m_DataMap.Add(m_registers[i], (ushort)pBuffer[i]);
+                                m_DataMap.Add(m_registers[i], (ushort)(pBuffer[i] << (i == 0 ? 8 : 0)));
                             }
                         }
                         m_Logger.Log("SetValue_Internal : item : " + m_strID + " nSub=" + nSub.ToString() + "   byteArray length=" + aValues.Length.ToString() + " registers count=" + numOffset.ToString() + "  " + m_bLowByte.ToString(), 10);
@@ -2885,11 +2885,11 @@ namespace IXRIRIO.KTSPPSCM2
                                 usValue = 0;
                                 if (m_DataMap.TryGetValue(m_registers[0], out usValue))
                                 {
-                                    m_DataMap.Add(m_registers[i], (ushort)(aValues[i] | ((int)usValue)));
+                                    m_DataMap.Add(m_registers[i], (ushort)((aValues[i] << (i == 0 ? 8 : 0)) | ((int)usValue)));
                                 }
                                 else
                                 {
-                                    m_DataMap.Add(m_registers[i], (ushort)(aValues[i] | ((int)usValue)));
+                                    m_DataMap.Add(m_registers[i], (ushort)((aValues[i] << (i == 0 ? 8 : 0)) | ((int)usValue)));
                                 }
                             }
                         }
@@ -2921,6 +2921,7 @@ namespace IXRIRIO.KTSPPSCM2
                             // For a high-byte start every byte moves up one, so the first
                             // character lands in the high byte of the first register.
                             Array.Copy(aValues, 0, aValues, 1, (aValues.Length - 1));
+                            aValues[0] = 0;
                         }
                         for (int i = 0; i < numOffset; i++)
                         {
@@ -2951,6 +2952,7 @@ namespace IXRIRIO.KTSPPSCM2
                         {
                             Array.Resize(ref aValues, (aValues.Length + ((aValues.Length % 2 != 0) ? 2 : 2)));
                             Array.Copy(aValues, 0, aValues, 1, (aValues.Length - 1));
+                            aValues[0] = 0;
                         }
                         numOffset = this.m_registers.Count;
                         for (int i = 0; i < numOffset; i++)
@@ -3465,6 +3467,15 @@ namespace IXRIRIO.KTSPPSCM2
             }
             while (!retFlag);
             return 0xff;
+        }
+
+        /// <summary>
+        /// Shows an error to the user. Only this method names the WPF message box, so the item's
+        /// other methods also run where WPF is missing.
+        /// </summary>
+        static void showMessage(string a_strText)
+        {
+            MessageBox.Show(a_strText);
         }
 
         /// <summary>

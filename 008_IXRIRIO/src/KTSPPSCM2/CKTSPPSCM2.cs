@@ -453,9 +453,9 @@ namespace IXRIRIO.KTSPPSCM2 {
 		public void TestAndPackAbbild(ref byte[] packedArray) {
 			bool bHighByteSet = false;
 			bool bFirstZero = true;
-			// The loop steps two bytes at a time over the first half of the image. It stops at the
-			// first pair whose second byte is nonzero.
-			for (int i = 0; i < m_aDatentraegerabbild.Length / 2; i += 2) {
+			// The loop steps two bytes at a time over the image. It stops at the first pair whose
+			// second byte is nonzero.
+			for (int i = 0; i < m_aDatentraegerabbild.Length; i += 2) {
 				if (bFirstZero && (m_aDatentraegerabbild[i] != 0))
 					bFirstZero = false;
 				packedArray[1 + i / 2] = m_aDatentraegerabbild[i];
@@ -468,7 +468,7 @@ namespace IXRIRIO.KTSPPSCM2 {
 			// bytes are kept and the tail is filled with 0xFF. Otherwise the whole image is copied
 			// unchanged.
 			if (!(bFirstZero || bHighByteSet)) {
-				for (int j = m_aDatentraegerabbild.Length / 2 + 1; j < m_aDatentraegerabbild.Length; j++) {
+				for (int j = m_aDatentraegerabbild.Length / 2; j < m_aDatentraegerabbild.Length; j++) {
 					packedArray[1 + j] = 0xFF;
 				}
 				return;

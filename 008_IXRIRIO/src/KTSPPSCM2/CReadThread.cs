@@ -219,7 +219,7 @@ namespace IXRIRIO.KTSPPSCM2
                     { 1, 9, 10, 32, 34, 36 }; // PP-Sens-HW; PP-Sens-HW; NCPS-PP-SEns; Procontroll-HW; CVTS-HW; PSPW-HW
                     // All three conditions must hold to read from 50000; any other identity,
                     // hardware id or a value below 250 keeps the default address 4000.
-                    bool bBL0 = (arrKT[0] == 0x15EA) && arrHWIDWOBL0.Contains(arrKT[3]) && arrKT[2] >= 250; //Test if old BL0 FW for protoDB|| {BL0=250;}; ProtoDB KT-MDB User ID = 0x15EA
+                    bool bBL0 = (arrKT[0] == 5578) && arrHWIDWOBL0.Contains(arrKT[3]) && arrKT[2] >= 250; //Test if old BL0 FW for protoDB|| {BL0=250;}
                     counter_ = 2048;
                     // For example, the default reads 2048 words from 4000 (4096 bytes), and the
                     // other case reads 2625 words from 50000 (5250 bytes).
@@ -279,7 +279,7 @@ namespace IXRIRIO.KTSPPSCM2
                         // folder. The folder is created if it is missing, and an existing file is
                         // replaced.
                         sAbbildFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                        sAbbildFolder = sAbbildFolder + "\\ExampleVendor\\KTCommSCM\\";
+                        sAbbildFolder = sAbbildFolder + "\\LandeBex\\KTCommSCM\\";
                         if (!Directory.Exists(sAbbildFolder))
                         {
                             Directory.CreateDirectory(sAbbildFolder);

@@ -16,7 +16,7 @@ namespace IXRIRIO.KTSPPSCM2
 		// Object for locking in methods
 		static private object obj = new Object();
 
-		//! <summary> (method) Checks if the version of Windows is a x64 version
+		//! <summary> (method) Checks if the process is a x64 process
 		//! </summary>
 		static bool IsWin64()
 		{
@@ -24,8 +24,8 @@ namespace IXRIRIO.KTSPPSCM2
 			{
 				// If variable equal 'null'
 				if (bIsWin64.HasValue == false)
-					// It equal true if Windows is a x64 version
-					bIsWin64 = Environment.Is64BitOperatingSystem;
+					// It equal true if the process is a x64 process
+					bIsWin64 = Environment.Is64BitProcess;
 
 				return Convert.ToBoolean(bIsWin64);
 			}

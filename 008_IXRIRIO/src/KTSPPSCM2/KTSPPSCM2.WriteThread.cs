@@ -237,7 +237,7 @@ namespace IXRIRIO.KTSPPSCM2
 			}
 			else
 			{
-				if ((iTyp != 6) || (iTyp != 0))
+				if ((iTyp != 6) && (iTyp != 0))
 					return true;
 			}
 			return bOk;
@@ -331,9 +331,8 @@ namespace IXRIRIO.KTSPPSCM2
 							// A non-numeric id parses to 0 and is then looked up as ID 0.
 							Int32.TryParse(rwParam.id.Trim(), out int iID);
 							bool bOpen = m_ktsppscm.m_xmlDBase.XMLGetItemData(iID, ref dBentry);
-							// XMLGetItemData returns false only when no document is loaded, and
-							// this branch does not decrement m_nToDoCount. A missing ID still
-							// returns true with a default entry.
+							// XMLGetItemData returns false when no document is loaded or the ID
+							// has no row.
 							if (!bOpen)
 							{
 								rwParam.errorEnum = RWParameterErrorEnum.WriteFailed;
@@ -441,6 +440,8 @@ namespace IXRIRIO.KTSPPSCM2
 				if (m_KTCommItems.Count == 0)
 				{
 					m_ktsppscm.m_Logger.Log("CWriteThread::threadMain m_listLock aquired but nothing to write returning", (int)CLogger.KMessageAboveLevel.LevelDebug);
+					m_ParameterList.Clear();
+					m_nToDoCount = 0;
 					return;
 				}
 				// Dereferenzieren erlaubt:

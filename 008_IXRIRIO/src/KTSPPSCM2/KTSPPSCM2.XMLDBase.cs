@@ -132,9 +132,9 @@ namespace IXRIRIO.KTSPPSCM2
 		}
 
 		/// <summary>
-		/// Looks up the m_strTable element whose SPP_ID equals nID. It returns true even when
-		/// nothing matches, leaving dbEntry unchanged. Element texts that are not numeric or
-		/// boolean make the Convert calls throw.
+		/// Looks up the m_strTable element whose SPP_ID equals nID. It returns false when no
+		/// document is loaded or nothing matches, leaving dbEntry unchanged. Element texts that are
+		/// not numeric or boolean make the Convert calls throw.
 		/// </summary>
 		public bool XMLGetItemData(int nID, ref DB_ENTRY dbEntry)
 		{
@@ -182,7 +182,7 @@ namespace IXRIRIO.KTSPPSCM2
 					dbEntry.bOnlineReset = Convert.ToBoolean(xmlData.InnerText);
 				}
 			}
-			return true;
+			return xmlNode != null;
 		}
 
 		public bool XMLGetGeraetID(ref int nGID)
