@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using IXRIRIO.KTCommonClasses;
+using IXRIRIO.KTSPPSCM2;
+using Xunit;
+
+namespace IXRIRIO.Tests
+{
+    /// <summary>
+    /// Part 008, the KT communication module. The driver is the stand-in of stubs/KTDriver: one
+    /// simulated 5578 controller (firmware 250, hardware 1) per process, so all tests that reach
+    /// it stay in this class and run one after the other.
+    /// </summary>
+    public class Part008Tests
+    {
+        private const string TOPIC = "5578_2_250";
+
+        [Fact]
+        public void ColdStartImage_SavedImageLoadsBack()
+        {
+            byte[] l_image = new byte[5251];
+            for (int i = 0; i < l_image.Length; i++)
+            {
+                l_image[i] = (byte)(i * 7);
+            }
+
+            Assert.True(ModulDatenaustausch.KaltstartabbildAustausch.Speichern(l_image));
+            ModulDatenaustausch.SpeicherabbildRegler l_loaded = ModulDatenaustausch.KaltstartabbildAustausch.Laden();
+
+            Assert.Equal(ModulDatenaustausch.StatusAbbildAuslesen.AllesOK, l_loaded.Status);
+            Assert.Equal(l_image, l_loaded.Speicherabbild);
+        }
+
+        [Fact]
+        public void ColdStartImage_WithoutFile_LoadsNoImageAndNoError()
+        {
+            string l_strFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\LandeBex\KTCommSCM\";
+            File.Delete(Path.Combine(l_strFolder, "KaltstartAbbild.bin"));
+
+            ModulDatenaustausch.SpeicherabbildRegler l_loaded = ModulDatenaustausch.KaltstartabbildAustausch.Laden();
+
+            Assert.Equal(ModulDatenaustausch.StatusAbbildAuslesen.AllesOK, l_loaded.Status);
+            Assert.Null(l_loaded.Speicherabbild);
+        }
+
+        [Fact]
+        public void Int16AtOddPosition_ReadsBackTheWrittenValue()
+        {
+            write("2", 21, "4660");
+
+            Assert.Equal("4660", read("2", 21));
+        }
+
+        [Fact]
+        public void TextAtOddPosition_ReadsBack_AndKeepsTheByteBeforeIt()
+        {
+            write("1", 40, "7");
+            write("15:8", 41, "KT-01");
+
+            Assert.Equal("KT-01", read("15:8", 41));
+            Assert.Equal("7", read("1", 40));
+        }
+
+        [Fact]
+        public void NeverWrittenText_ReadsEmpty()
+        {
+            Assert.Equal("", read("15:8", 200));
+        }
+
+        [Fact]
+        public void OldFirmwareImage_IsPackedToOneBytePerRegister()
+        {
+            CKTSPPSCM2 l_scm = new CKTSPPSCM2();
+            l_scm.m_aDatentraegerabbild = new byte[4096];
+            byte[] l_expected = new byte[4097];
+            for (int i = 0; i < 2048; i++)
+            {
+                l_scm.m_aDatentraegerabbild[2 * i] = (byte)(1 + i % 250);
+                l_expected[1 + i] = (byte)(1 + i % 250);
+                l_expected[2049 + i] = 0xFF;
+            }
+            byte[] l_packed = new byte[4097];
+
+            l_scm.TestAndPackAbbild(ref l_packed);
+
+            Assert.Equal(l_expected, l_packed);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Disconnect_ClosesTheDriverConnection_AndSendsAPendingResetOnlyWhenConnected(bool a_bConnected)
+        {
+            CKTSPPSCM2 l_scm = new CKTSPPSCM2();
+            Assert.Equal(0, CKTCommPInvoke.KTCommPIConnectToDevice());
+            // as connectToDevice records the driver's answer, and an online write asks for a reset
+            l_scm.m_bConnected = a_bConnected;
+            l_scm.m_bResetRegler = true;
+            Assert.True(l_scm.isDeviceConnected());
+
+            l_scm.disconnectFromDevice();
+
+            Assert.False(l_scm.isDeviceConnected());
+            Assert.False(l_scm.m_bConnected);
+            Assert.Equal(!a_bConnected, l_scm.m_bResetRegler);
+        }
+
+        /// <summary>
+        /// An item of the parameter at a_nPos, set up as the read and write jobs do.
+        /// </summary>
+        private static CKTCommItem newItem(string a_strType, int a_nPos)
+        {
+            CKTCommItem l_item = new CKTCommItem(TOPIC, new CLogger(""), false);
+            l_item.m_version = 250;
+            l_item.m_hwversion = 1;
+            l_item.initialize(new DB_ENTRY { nPos = a_nPos, strType = a_strType, bOfflineWrite = true }, a_nPos.ToString());
+            List<C55xxBlock> l_blocks = new List<C55xxBlock>();
+            l_item.AddRegistersToBlocks(ref l_blocks);
+            return l_item;
+        }
+
+        /// <summary>
+        /// Writes a value in the order of the write job: read, merge, write.
+        /// </summary>
+        private static void write(string a_strType, int a_nPos, string a_strValue)
+        {
+            CKTCommItem l_item = newItem(a_strType, a_nPos);
+            l_item.m_strValue = a_strValue;
+            Assert.Equal(0, l_item.ReadData(true));
+            l_item.AddDataToBlocks();
+            l_item.ResetTimeStamps();
+            Assert.Equal(1, l_item.WriteData(false));
+        }
+
+        private static string read(string a_strType, int a_nPos)
+        {
+            CKTCommItem l_item = newItem(a_strType, a_nPos);
+            Assert.Equal(0, l_item.ReadData(false));
+            Assert.True(l_item.m_bValueOK);
+            return l_item.m_strValue;
+        }
+    }
+}
