@@ -6,9 +6,7 @@ using System.Runtime.Serialization;
 using System.Threading;
 using IXRIRIO.BaseInterfacesAndTypes;
 using IXRIRIO.CommonWPFControls;
-using IXRIRIO.IOMLib;
 using IXRIRIO.KTCommonClasses;
-using IXRIRIO.LanguageResourceManager;
 using IXRIRIO.PureBaseTools;
 
 
@@ -275,7 +273,6 @@ namespace IXRIRIO.KTSPPSCM2
                         if (gerät[2] < 121)
                         {
                             m_ktsppscm.TestAndPackAbbild(ref bytes);
-                            Buffer.BlockCopy(m_ktsppscm.m_aDatentraegerabbild, 0, bytes, 1, m_ktsppscm.m_aDatentraegerabbild.Length);
                         }
                         else
                         {

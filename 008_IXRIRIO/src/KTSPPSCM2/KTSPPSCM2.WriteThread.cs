@@ -16,6 +16,10 @@ namespace IXRIRIO.KTSPPSCM2
 	/// </summary>
 	internal class CWriteThread : CCommThread
 	{
+		/// <summary>
+		/// Result of a write step; kOK is 1, as CKTCommItem.WriteData returns on success.
+		/// </summary>
+		public enum Eresult { kError = 0, kOK = 1 }
 		private Dictionary<string, CKTCommItem> m_KTCommItems;
 		private List<string> m_DoneList;
 		public List<C55xxBlock> m_55xxHRBlocks;
@@ -233,7 +237,7 @@ namespace IXRIRIO.KTSPPSCM2
 			}
 			else
 			{
-				if ((iTyp != 6) || (iTyp != 0))
+				if ((iTyp != 6) && (iTyp != 0))
 					return true;
 			}
 			return bOk;
@@ -327,9 +331,8 @@ namespace IXRIRIO.KTSPPSCM2
 							// A non-numeric id parses to 0 and is then looked up as ID 0.
 							Int32.TryParse(rwParam.id.Trim(), out int iID);
 							bool bOpen = m_ktsppscm.m_xmlDBase.XMLGetItemData(iID, ref dBentry);
-							// XMLGetItemData returns false only when no document is loaded, and
-							// this branch does not decrement m_nToDoCount. A missing ID still
-							// returns true with a default entry.
+							// XMLGetItemData returns false when no document is loaded or the ID
+							// has no row.
 							if (!bOpen)
 							{
 								rwParam.errorEnum = RWParameterErrorEnum.WriteFailed;
@@ -437,6 +440,8 @@ namespace IXRIRIO.KTSPPSCM2
 				if (m_KTCommItems.Count == 0)
 				{
 					m_ktsppscm.m_Logger.Log("CWriteThread::threadMain m_listLock aquired but nothing to write returning", (int)CLogger.KMessageAboveLevel.LevelDebug);
+					m_ParameterList.Clear();
+					m_nToDoCount = 0;
 					return;
 				}
 				// Dereferenzieren erlaubt:
