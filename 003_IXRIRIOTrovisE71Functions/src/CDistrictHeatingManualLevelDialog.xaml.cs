@@ -1,13 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using IXRIRIO.CoreDatabaseLogic;
-using IXRIRIO.GUIBaseFramework;
 using IXRIRIO.Common;
-using IXRIRIO.LanguageResourceManager;
 
 
-using StandardTrovisCommonTools3;
 
 
 using IXRIRIO.CommonWPFControls;
