@@ -1,11 +1,12 @@
 using System.Collections.Generic;
+using IXRIRIO.CoreObjects;
 
 namespace IXRIRIO.TrovisView4Logic
 {
     /// <summary>
     /// A directory of the parameter tree: sub-directories and parameters, or a SIF GUI object.
     /// </summary>
-    public class CTV4Directory
+    public class CTV4Directory : IBaseDirectoryTreeNode
     {
         /// <summary>
         /// constructor
@@ -34,6 +35,30 @@ namespace IXRIRIO.TrovisView4Logic
         /// "Namespace.Class, Assembly" of the SIF GUI object, or null.
         /// </summary>
         public string sifTypeName { get; private set; }
+
+        /// <summary>
+        /// True when the directory shows a SIF GUI object instead of its contents.
+        /// </summary>
+        public bool hasSIF
+        {
+            get { return sifTypeName != null; }
+        }
+
+        /// <summary>
+        /// IBaseDirectoryTreeNode: the directory above, null at the root.
+        /// </summary>
+        public IBaseDirectoryTreeNode parentDirectoryTreeNode
+        {
+            get { return parentDirectory; }
+        }
+
+        /// <summary>
+        /// IBaseDirectoryTreeNode: the directory itself.
+        /// </summary>
+        public object treeItemDirectory
+        {
+            get { return this; }
+        }
 
         /// <summary>
         /// The database that holds the directory.
