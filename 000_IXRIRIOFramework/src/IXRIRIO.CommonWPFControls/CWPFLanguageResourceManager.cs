@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 
 namespace IXRIRIO.CommonWPFControls
@@ -75,6 +76,25 @@ namespace IXRIRIO.CommonWPFControls
         public string getLanguage()
         {
             return m_strLanguage;
+        }
+
+        /// <summary>
+        /// The language codes the file has texts in.
+        /// </summary>
+        public List<string> getLanguages()
+        {
+            return m_strings.Values.SelectMany(t => t.Keys).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// The text of the string that has a_strText in some language, in language a_strLanguage;
+        /// null when no string has that text or the string has no text in that language.
+        /// </summary>
+        public string translateText(string a_strText, string a_strLanguage)
+        {
+            string l_strText = null;
+            Dictionary<string, string> l_texts = m_strings.Values.FirstOrDefault(t => t.ContainsValue(a_strText));
+            return l_texts != null && l_texts.TryGetValue(a_strLanguage, out l_strText) ? l_strText : null;
         }
 
         /// <summary>
