@@ -4,7 +4,6 @@ namespace IXRIRIO.View4.Commands {
     using System.Windows.Input;
 
     using IXRIRIO.TrovisView4Logic;
-    using IXRIRIO.CoreDatabaseLogic;    
     using IXRIRIO.TrovisLogic.Database;
     using IXRIRIO.CoreObjects;
     using IXRIRIO.TV4Interfaces;

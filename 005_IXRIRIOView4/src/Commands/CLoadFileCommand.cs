@@ -8,7 +8,6 @@ namespace IXRIRIO.View4.Commands {
     using Microsoft.Win32;
 
     using IXRIRIO.CommonWPFControls;
-    using IXRIRIO.CoreDatabaseLogic;
     using IXRIRIO.TrovisView4Logic;
     
     /// <summary>
@@ -22,6 +21,14 @@ namespace IXRIRIO.View4.Commands {
             // Runs once per type and hands the manager the file-open dialog below as its ask-user
             // callback.
             CProgramm.applicationControlManager.loadFileAskUserCallback = loadFile;
+        }
+
+        /// <summary>
+        /// constructor
+        /// </summary>
+        public CLoadFileCommand() {
+            CProgramm.applicationControlManager.isDeviceConnectionOpenChangedEvent +=
+                new EventHandler(applicationControlManager_isDeviceConnectionOpenChangedEvent);
         }
 
         /// <summary>

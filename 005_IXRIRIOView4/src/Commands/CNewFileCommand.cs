@@ -2,7 +2,6 @@ namespace IXRIRIO.View4.Commands {
     using System.Windows.Input;
     
     using IXRIRIO.CommonWPFControls;
-    using IXRIRIO.CoreDatabaseLogic;
     using IXRIRIO.TrovisView4Logic;
     
     /// <summary>

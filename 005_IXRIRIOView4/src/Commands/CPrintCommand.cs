@@ -3,7 +3,6 @@ namespace IXRIRIO.View4.Commands {
     using System.Windows.Input;
 
     using IXRIRIO.CommonWPFControls;
-    using IXRIRIO.CoreDatabaseLogic;
     using IXRIRIO.CoreObjects;
     using IXRIRIO.TrovisView4Logic;
     using IXRIRIO.TroFileManager;
@@ -20,6 +19,14 @@ namespace IXRIRIO.View4.Commands {
         static CPrintCommand() {            
             // Runs once per type and sets the manager's print callback to the method below.
             CProgramm.applicationControlManager.printDirectoryCallback = print;
+        }
+
+        /// <summary>
+        /// constructor
+        /// </summary>
+        public CPrintCommand() {
+            CProgramm.applicationControlManager.isDeviceConnectionOpenChangedEvent +=
+                new EventHandler(applicationControlManager_isDeviceConnectionOpenChangedEvent);
         }
                
         /// <summary>

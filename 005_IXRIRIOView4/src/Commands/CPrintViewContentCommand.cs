@@ -3,7 +3,6 @@ namespace IXRIRIO.View4.Commands {
     using System.Windows;
     using System.Windows.Input;
     
-    using IXRIRIO.CoreDatabaseLogic;
     using IXRIRIO.CoreObjects;
     using IXRIRIO.TrovisView4Logic;
     using IXRIRIO.TV4DatabasePrinter;
