@@ -34,5 +34,10 @@ namespace IXRIRIO.CoreObjects
         /// Id of the item in the device communication.
         /// </summary>
         string communicationItem { get; }
+
+        /// <summary>
+        /// Unit of the value as shown to the user, or null.
+        /// </summary>
+        string unit { get; }
     }
 }

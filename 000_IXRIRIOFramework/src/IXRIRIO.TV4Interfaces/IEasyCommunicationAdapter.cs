@@ -24,6 +24,12 @@ namespace IXRIRIO.TV4Interfaces
         event ErrorEventHandler errorResultEvent;
 
         /// <summary>
+        /// When set, the result events are raised through it (for example on a window's thread);
+        /// when null, on the adapter's own thread.
+        /// </summary>
+        IInvokeObject invokeObject { get; set; }
+
+        /// <summary>
         /// Starts reading the device item with the given id.
         /// </summary>
         void readAsync(string a_strId);

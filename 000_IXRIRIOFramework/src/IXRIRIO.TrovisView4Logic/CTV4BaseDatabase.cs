@@ -288,6 +288,7 @@ namespace IXRIRIO.TrovisView4Logic
                     CTV4Parameter l_parameter = new CTV4Parameter((string)l_child.Attribute("id"), (string)l_child.Attribute("name"),
                         (string)l_child.Attribute("type"), (string)l_child.Attribute("default"), (string)l_child.Attribute("comm"));
                     l_parameter.database = this;
+                    l_parameter.unit = (string)l_child.Attribute("unit");
                     m_parameters.Add(l_parameter.id, l_parameter);
                     parameters.Add(l_parameter);
                     a_directory.parameters.Add(l_parameter);

@@ -65,6 +65,11 @@ namespace IXRIRIO.TrovisView4Logic
         public string communicationItem { get; private set; }
 
         /// <summary>
+        /// Unit of the value as shown to the user (attribute unit), or null.
+        /// </summary>
+        public string unit { get; internal set; }
+
+        /// <summary>
         /// The database that holds the parameter; null for a free item.
         /// </summary>
         public CTV4BaseDatabase database { get; internal set; }
