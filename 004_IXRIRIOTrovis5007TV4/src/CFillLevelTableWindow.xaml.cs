@@ -4,6 +4,7 @@ using System.IO;
 using System.Windows;
 using Microsoft.Win32;
 using IXRIRIO.CommonWPFControls;
+using IXRIRIO.StandardTrovis5007_TV4;
 using IXRIRIO.StandardTrovis5007_TV4.Characteristics;
 using IXRIRIO.StandardTrovis5007_TV4.Containers;
 using IXRIRIO.StandardTrovis5007_TV4.Media;

@@ -1,7 +1,6 @@
 using IXRIRIO.CommonWPFControls;
 using IXRIRIO.CoreObjects;
 using IXRIRIO.Common;
-using IXRIRIO.PureBaseTools;
 using IXRIRIO.StandardTrovis5007_TV4;
 using IXRIRIO.StandardTrovis5007_TV4.Characteristics;
 using IXRIRIO.StandardTrovis5007_TV4.Containers;
@@ -334,6 +333,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
             m_communication.readAsyncResultEvent += Communication_readAsyncResultEvent;
             m_communication.errorResultEvent += Communication_errorResultEvent;
             // The handlers are attached before the read starts so the reply cannot be missed.
+            IsReadCommandInQueue = true;
             m_communication.readAsync(m_cellRangeSspID);
         }
         #endregion command methods

@@ -2,7 +2,6 @@ using System.Windows;
 
 namespace IXRIRIO.Trovis5007_TV4.Views
 {
-	using IXRIRIO.CommonWPFControls.Dialogs;
 	using IXRIRIO.StandardTrovis5007_TV4;
 	using IXRIRIO.StandardTrovis5007_TV4.Alerts;
 	using System.Windows;

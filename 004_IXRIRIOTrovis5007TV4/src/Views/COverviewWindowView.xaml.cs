@@ -44,11 +44,19 @@ namespace IXRIRIO.Trovis5007_TV4.Views
 
 			if (viewModel.IsReadCommandInQueue)
 			{
-				// Closing is refused while a read command is still queued, so the window stays
-				// open until the queue is empty.
+				// Closing is refused while a read command is still queued; the view model then
+				// raises OnClosing with the reply, which closes the window again.
 				a_cancelEventArgs.Cancel = true;
 			}
+			viewModel.ClosingCommand.Execute(null);
         }
+
+		private void OverViewWindow_Loaded(object a_sender, RoutedEventArgs a_routedEventArgs)
+		{
+			COverviewWindowViewModel viewModel = (COverviewWindowViewModel)this.DataContext;
+			viewModel.OnClosing += (sender, e) => this.Close();
+			viewModel.LoadedCommand.Execute(this);
+		}
 
     }
 }

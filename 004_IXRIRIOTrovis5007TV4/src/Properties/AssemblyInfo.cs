@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests reach the part's internal view models.
+[assembly: InternalsVisibleTo("IXRIRIO.Tests")]

@@ -1,0 +1,19 @@
+using System;
+
+namespace IXRIRIO.StandardTrovis5007_TV4.UserDatabase.Services
+{
+    /// <summary>
+    /// The program's side of the media page: the device's current medium. (Declaration only;
+    /// issue 9 fills it.)
+    /// </summary>
+    public interface IUserDatabaseMediaInfoTrovisViewService : IUserDatabaseTrovisViewService
+    {
+        string OperatingPressureUnit { get; }
+
+        event EventHandler OperatingPressureUnitChanged;
+
+        void SetCurrentMediumInfo(CUserDatabaseMediumInfo a_mediumInfo);
+
+        CUserDatabaseMediumInfo GetCurrentMediumInfo();
+    }
+}

@@ -1,0 +1,12 @@
+using System.ComponentModel;
+
+namespace IXRIRIO.StandardTrovis5007_TV4.UserDatabase.Services
+{
+    /// <summary>
+    /// The program's side of a user database page. (Declaration only; issue 9 fills it.)
+    /// </summary>
+    public interface IUserDatabaseTrovisViewService : INotifyPropertyChanged
+    {
+        bool isOnlineModeActive { get; }
+    }
+}
