@@ -1,4 +1,5 @@
 using System;
+using IXRIRIO.CoreObjects;
 
 namespace IXRIRIO.TV4Interfaces
 {
@@ -22,6 +23,12 @@ namespace IXRIRIO.TV4Interfaces
         /// Raised instead of a result event when a read or write fails.
         /// </summary>
         event ErrorEventHandler errorResultEvent;
+
+        /// <summary>
+        /// When set, the result events are raised through it (for example on a window's thread);
+        /// when null, on the adapter's own thread.
+        /// </summary>
+        IInvokeObject invokeObject { get; set; }
 
         /// <summary>
         /// Starts reading the device item with the given id.
