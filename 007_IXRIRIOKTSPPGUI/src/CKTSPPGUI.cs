@@ -148,15 +148,12 @@ namespace IXRIRIO.KTSPPGUI
     {
             m_Logger.Log("IXRIRIO_TV4.KTSPPGUI::CKTSPPGUI:setCommunicationParameters entering");
 
-            // The assignment below replaces this new list, so every key is added straight into the
-            // caller's list. The caller sees the added entries afterwards.
-            SortedList<string, string> alternativeList = new SortedList<string, string>();
-            alternativeList = a_communicationParameters;
+            // The keys are added to a copy, so the caller's list stays as it was.
+            SortedList<string, string> alternativeList = new SortedList<string, string>(a_communicationParameters);
 
             bool bIsTcp = loadBoolParam("KTSPPGUI", "IsTcp", false);
             // SortedList.Add throws ArgumentException on a duplicate key. A list that already
-            // holds any of these keys, including from an earlier call with the same list, makes
-            // this method throw before the client is reached.
+            // holds any of these keys makes this method throw before the client is reached.
             alternativeList.Add("IsTcp", bIsTcp.ToString());
             // USB is the default transport when nothing is stored yet. TCP and RS232 default to
             // off.
@@ -191,16 +188,14 @@ namespace IXRIRIO.KTSPPGUI
             alternativeList.Add("GatewayPort", strGatewayPort);
             string strAESKey = loadStringParam("KTSPPGUI", "AESKey", "");
             alternativeList.Add("AESKey", strAESKey);
-            // This default is false, while showOtherDeviceDialog defaults IsAES256 to true. When
-            // the value was never saved, the client and the dialog disagree.
-            bool bIsAES256 = loadBoolParam("KTSPPGUI", "IsAES256", false);
+            bool bIsAES256 = loadBoolParam("KTSPPGUI", "IsAES256", true);
             alternativeList.Add("IsAES256", bIsAES256.ToString());
 
             try
             {
                 m_Logger.Log("IXRIRIO_TV4.KTSPPGUI::CKTSPPGUI:setCommunicationParameters  --- calling m_remoteClientConnection.setCommunicationParameters(alternativeList)");
-                // With no connection yet, the parameters are gathered and added to the caller's
-                // list but are not passed on to any client.
+                // With no connection yet, the parameters are gathered but are not passed on to
+                // any client.
                 if (m_remoteClientConnection != null)
                     m_remoteClientConnection.setCommunicationParameters(alternativeList);
             } catch (Exception ex)
@@ -706,8 +701,6 @@ namespace IXRIRIO.KTSPPGUI
             bool bIsRS232 = loadBoolParam("KTSPPGUI", "IsRS232", false);
             bool bIsHostname = loadBoolParam("KTSPPGUI", "IsHostname", false);
             bool bIsBaud9600 = loadBoolParam("KTSPPGUI", "IsBaud9600", true);
-            // This default is true, but setCommunicationParameters defaults to false for the same
-            // key.
             bool bIsAES256 = loadBoolParam("KTSPPGUI", "IsAES256", true);
             string str = loadStringParam("KTSPPGUI", "KeyCode", "1732");
             string strPhone = loadStringParam("KTSPPGUI", "Phone", "");
@@ -804,10 +797,9 @@ namespace IXRIRIO.KTSPPGUI
         case RWParameterErrorEnum.NotConnected:
           return m_rm.getString("strNotConnected");
         case RWParameterErrorEnum.Timeout:
-          // The connection string decides the message: a case-insensitive "usb" substring selects
-          // the USB timeout text. This throws if there is no connection or its connection string
-          // is null.
-          if (remoteClientConnection.connection.ToLowerInvariant().Contains("usb"))
+          // The stored transport decides the message, with the same default (USB) as the device
+          // dialog and setCommunicationParameters.
+          if (loadBoolParam("KTSPPGUI", "IsUSB", true))
           {
             return m_rm.getString("strUSBTimeout");
           }
