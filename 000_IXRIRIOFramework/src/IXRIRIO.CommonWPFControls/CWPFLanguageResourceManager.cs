@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 
 namespace IXRIRIO.CommonWPFControls
@@ -112,5 +113,48 @@ namespace IXRIRIO.CommonWPFControls
                 languageChangedEvent(this, EventArgs.Empty);
             }
         }
+
+        #region translateControl
+        /// <summary>
+        /// Translates a WPF window or user control: for every key "name.Property[.Sub...]" whose
+        /// name is an element of the control, the text is set into that property path
+        /// ("m_ctrlX.Header", "m_ctrlY.Content.Text"). Where the path goes on beyond a value that
+        /// has no such property (a plain string content and ".Text"), the property before it is set.
+        /// </summary>
+        public void translateControl(object a_control)
+        {
+            System.Windows.FrameworkElement l_control = (System.Windows.FrameworkElement)a_control;
+            foreach (string l_strKey in m_strings.Keys)
+            {
+                string[] l_path = l_strKey.Split('.');
+                object l_target = l_path.Length > 1 ? l_control.FindName(l_path[0]) : null;
+                object l_owner = null;
+                PropertyInfo l_property = null;
+                for (int i = 1; i < l_path.Length && l_target != null; i++)
+                {
+                    PropertyInfo l_next = l_target.GetType().GetProperty(l_path[i]);
+                    if (l_next == null)
+                    {
+                        break;
+                    }
+                    l_owner = l_target;
+                    l_property = l_next;
+                    l_target = l_next.GetValue(l_target);
+                }
+                if (l_property != null && l_property.CanWrite && l_property.PropertyType.IsAssignableFrom(typeof(string)))
+                {
+                    l_property.SetValue(l_owner, getString(l_strKey));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Translates a WPF user control like translateControl.
+        /// </summary>
+        public void translateObject(object a_object)
+        {
+            translateControl(a_object);
+        }
+        #endregion translateControl
     }
 }

@@ -33,10 +33,17 @@ namespace IXRIRIO.TV4DatabasePrinter
         }
 
         /// <summary>
-        /// Prints one directory with its parameters under the database's title.
+        /// Prints one directory: its SIF GUI object when that is a WPF element, otherwise its
+        /// parameters under the database's title.
         /// </summary>
         public void print(CTV4Directory a_directory, CTV4BaseDatabase a_database, TPrintOptions a_options)
         {
+            FrameworkElement l_sif = a_directory.createSIF() as FrameworkElement;
+            if (l_sif != null)
+            {
+                print(l_sif, a_database, a_options);
+                return;
+            }
             FlowDocument l_document = new FlowDocument();
             l_document.Blocks.Add(new Paragraph(new Bold(new Run(a_database.applicationTitle))) { FontSize = 18 });
             addDirectory(l_document, a_directory, CTV4ParameterImageProvider.imgProvider, false);

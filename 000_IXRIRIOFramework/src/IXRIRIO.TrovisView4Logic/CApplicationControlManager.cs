@@ -74,6 +74,11 @@ namespace IXRIRIO.TrovisView4Logic
         public IMessageBoxProvider messageBoxProvider { get; set; }
 
         /// <summary>
+        /// The language code every new database of the program gets; null keeps the database's.
+        /// </summary>
+        public string language { get; set; }
+
+        /// <summary>
         /// Asks for module and version of a new project.
         /// </summary>
         public NewFileAskUserCallback newFileAskUserCallback { get; set; }
@@ -315,6 +320,10 @@ namespace IXRIRIO.TrovisView4Logic
         {
             CTrovisDatabase l_database = new CTrovisDatabase(CTV4BaseDatabase.getModuleFileName(a_strModuleKey));
             l_database.messageBoxProvider = messageBoxProvider;
+            if (language != null)
+            {
+                l_database.language = language;
+            }
             return l_database;
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using IXRIRIO.CoreObjects;
 
@@ -42,6 +43,14 @@ namespace IXRIRIO.TrovisView4Logic
         public bool hasSIF
         {
             get { return sifTypeName != null; }
+        }
+
+        /// <summary>
+        /// Creates the SIF GUI object from sifTypeName by reflection; null without one.
+        /// </summary>
+        public object createSIF()
+        {
+            return hasSIF ? Activator.CreateInstance(Type.GetType(sifTypeName, true)) : null;
         }
 
         /// <summary>
