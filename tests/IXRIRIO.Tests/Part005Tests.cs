@@ -224,6 +224,21 @@ namespace IXRIRIO.Tests
         }
 
         [Fact]
+        public void ANewProjectGetsTheLanguageChosenForTheProgram()
+        {
+            manager.language = "de";
+            try
+            {
+                newProject("Part005Test", 1);
+                Assert.Equal("de", CProgramm.database.language);
+            }
+            finally
+            {
+                manager.language = null;
+            }
+        }
+
+        [Fact]
         public void TheDummyCommandIsNeverEnabled()
         {
             Assert.False(new CDummyCommand().CanExecute(null));
