@@ -5,6 +5,7 @@ using System.Windows.Input;
 using IXRIRIO.CommonWPFControls;
 using IXRIRIO.CoreObjects;
 using IXRIRIO.TrovisView4Logic;
+using IXRIRIO.TV4Interfaces;
 using IXRIRIO.View4.Commands;
 
 namespace IXRIRIO.View4
@@ -59,6 +60,15 @@ namespace IXRIRIO.View4
             l_manager.currentDirectoryChangedEvent += (s, e) => onGUIThread(showCurrentDirectory);
             l_manager.versionChangedEvent += (s, e) => onGUIThread(showDatabase);
             CGUIResourceManager.resourceManager.languageChangedEvent += (s, e) => onGUIThread(translate);
+            foreach (ITV4AddOn l_addOn in CProgramm.addOnManager.addOns)
+            {
+                foreach (IAddOnWindow l_addOnWindow in l_addOn.addOnWindows ?? new IAddOnWindow[0])
+                {
+                    MenuItem l_item = new MenuItem() { Header = l_addOnWindow.Title };
+                    l_item.Click += (s, e) => l_addOnWindow.Show();
+                    m_ctrlExtrasMenuItem.Items.Add(l_item);
+                }
+            }
             translate();
         }
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Configuration;
 using System.Globalization;
 using System.Windows;
 using IXRIRIO.CommonWPFControls;
@@ -17,6 +19,11 @@ namespace IXRIRIO.View4
         /// The application control manager, created once for the whole process before any command.
         /// </summary>
         public static readonly CApplicationControlManager applicationControlManager = new CApplicationControlManager();
+
+        /// <summary>
+        /// The add-ons of the program, started with the first project.
+        /// </summary>
+        public static readonly CAddOnManager addOnManager = new CAddOnManager();
 
         /// <summary>
         /// The database of the current project; after the start never null.
@@ -57,10 +64,36 @@ namespace IXRIRIO.View4
                 return;
             }
 
+            startAddOns();
+
             CMainWindow l_window = new CMainWindow();
             l_application.MainWindow = l_window;
             l_application.ShutdownMode = ShutdownMode.OnMainWindowClose;
             l_application.Run(l_window);
+        }
+
+        /// <summary>
+        /// Starts the add-ons named in the settings with the database and the program's settings,
+        /// and hands them each new project's database.
+        /// </summary>
+        private static void startAddOns()
+        {
+            Dictionary<string, string> l_settings = new Dictionary<string, string>();
+            foreach (SettingsProperty l_property in Properties.Settings.Default.Properties)
+            {
+                l_settings[l_property.Name] = Convert.ToString(Properties.Settings.Default[l_property.Name], CultureInfo.InvariantCulture);
+            }
+            addOnManager.startAddOns(Properties.Settings.Default.addOns.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries),
+                database, l_settings);
+            CTV4BaseDatabase l_handedOn = database;
+            applicationControlManager.versionChangedEvent += (s, e) =>
+            {
+                if (database != l_handedOn)
+                {
+                    l_handedOn = database;
+                    addOnManager.setDatabase(l_handedOn);
+                }
+            };
         }
 
         /// <summary>

@@ -16,5 +16,16 @@ namespace IXRIRIO.View4.Properties {
                 return defaultInstance;
             }
         }
+        
+        /// <summary>
+        /// The add-ons the program starts ("Namespace.Class, Assembly", separated by ';').
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("IXRIRIO.View4.AutoTestAddOnV2.CAutoTestAddOnV2, IXRIRIO.View4.AutoTestAddOnV2")]
+        public string addOns {
+            get {
+                return ((string)(this["addOns"]));
+            }
+        }
     }
 }
