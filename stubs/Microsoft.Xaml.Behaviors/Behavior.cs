@@ -1,26 +1,27 @@
 // Stand-in for the Microsoft.Xaml.Behaviors.Wpf library, which the package registry does not
-// serve: only Behavior<T>, as part 004's TextBoxFilterDataBehavior derives from it. The attached
-// Interaction.Behaviors comes with the user database (issue 9).
+// serve: the behaviour base that Interaction.Behaviors holds. A Freezable, so that bindings of a
+// behaviour take the DataContext of the element it is attached to.
+using System;
 using System.Windows;
 
 namespace Microsoft.Xaml.Behaviors
 {
     /// <summary>
-    /// A behaviour attached to an object of type T.
+    /// A behaviour that can be attached to an object.
     /// </summary>
-    public abstract class Behavior<T> : DependencyObject where T : DependencyObject
+    public abstract class Behavior : Freezable
     {
         /// <summary>
         /// The object the behaviour is attached to, or null.
         /// </summary>
-        protected T AssociatedObject { get; private set; }
+        protected DependencyObject AssociatedObject { get; private set; }
 
         /// <summary>
         /// Attaches the behaviour to an object.
         /// </summary>
         public void Attach(DependencyObject a_object)
         {
-            AssociatedObject = (T)a_object;
+            AssociatedObject = a_object;
             OnAttached();
         }
 
@@ -45,6 +46,14 @@ namespace Microsoft.Xaml.Behaviors
         /// </summary>
         protected virtual void OnDetaching()
         {
+        }
+
+        /// <summary>
+        /// Freezable: a new behaviour of the same type.
+        /// </summary>
+        protected override Freezable CreateInstanceCore()
+        {
+            return (Freezable)Activator.CreateInstance(GetType());
         }
     }
 }
