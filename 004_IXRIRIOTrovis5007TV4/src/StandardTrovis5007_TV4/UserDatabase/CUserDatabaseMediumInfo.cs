@@ -3,7 +3,7 @@ using IXRIRIO.StandardTrovis5007_TV4.Media;
 namespace IXRIRIO.StandardTrovis5007_TV4.UserDatabase
 {
     /// <summary>
-    /// A medium of the user database. (Declaration only; the user database comes with issue 9.)
+    /// A medium of the user database.
     /// </summary>
     public class CUserDatabaseMediumInfo
     {

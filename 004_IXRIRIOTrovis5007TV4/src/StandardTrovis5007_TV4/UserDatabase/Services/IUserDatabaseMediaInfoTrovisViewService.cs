@@ -3,8 +3,7 @@ using System;
 namespace IXRIRIO.StandardTrovis5007_TV4.UserDatabase.Services
 {
     /// <summary>
-    /// The program's side of the media page: the device's current medium. (Declaration only;
-    /// issue 9 fills it.)
+    /// The program's side of the media page: the active medium of the module's parameters.
     /// </summary>
     public interface IUserDatabaseMediaInfoTrovisViewService : IUserDatabaseTrovisViewService
     {

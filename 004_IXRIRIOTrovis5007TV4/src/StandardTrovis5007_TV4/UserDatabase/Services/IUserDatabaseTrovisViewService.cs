@@ -3,7 +3,7 @@ using System.ComponentModel;
 namespace IXRIRIO.StandardTrovis5007_TV4.UserDatabase.Services
 {
     /// <summary>
-    /// The program's side of a user database page. (Declaration only; issue 9 fills it.)
+    /// The program's side of a user database page.
     /// </summary>
     public interface IUserDatabaseTrovisViewService : INotifyPropertyChanged
     {
