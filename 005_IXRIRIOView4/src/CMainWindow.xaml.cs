@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using IXRIRIO.CommonWPFControls;
 using IXRIRIO.CoreObjects;
+using IXRIRIO.TrovisCommonSIF;
 using IXRIRIO.TrovisView4Logic;
 using IXRIRIO.TV4Interfaces;
 using IXRIRIO.View4.Commands;
@@ -44,6 +45,11 @@ namespace IXRIRIO.View4
         public static readonly ICommand dummyCommand = new CDummyCommand();
 
         /// <summary>
+        /// the GUI object of the SIF directory shown, null for another directory
+        /// </summary>
+        private ISifWPFGui m_sif;
+
+        /// <summary>
         /// constructor: binds the commands, makes the window the manager's invoke object and
         /// shows the current project.
         /// </summary>
@@ -59,6 +65,13 @@ namespace IXRIRIO.View4
             CommandBindings.Add(new CommandBinding(goForwardCommand, (s, e) => CGoForwardCommand.execute(e.Parameter), CGoForwardCommand.canExecute));
             l_manager.currentDirectoryChangedEvent += (s, e) => onGUIThread(showCurrentDirectory);
             l_manager.versionChangedEvent += (s, e) => onGUIThread(showDatabase);
+            l_manager.isDeviceConnectionOpenChangedEvent += (s, e) => onGUIThread(() =>
+            {
+                if (m_sif != null)
+                {
+                    m_sif.isOnlineModeActive = l_manager.isDeviceConnectionOpen;
+                }
+            });
             CGUIResourceManager.resourceManager.languageChangedEvent += (s, e) => onGUIThread(translate);
             foreach (ITV4AddOn l_addOn in CProgramm.addOnManager.addOns)
             {
@@ -136,7 +149,14 @@ namespace IXRIRIO.View4
         private void showCurrentDirectory()
         {
             CTV4Directory l_directory = (CTV4Directory)CProgramm.applicationControlManager.currentDirectory;
-            m_ctrlSifHost.Content = l_directory.createSIF();
+            object l_sif = l_directory.createSIF();
+            m_sif = l_sif as ISifWPFGui;
+            if (m_sif != null)
+            {
+                m_sif.isOnlineModeActive = CProgramm.applicationControlManager.isDeviceConnectionOpen;
+                l_sif = m_sif.getGuiObject(CProgramm.database);
+            }
+            m_ctrlSifHost.Content = l_sif;
             m_ctrlSifHost.Visibility = l_directory.hasSIF ? Visibility.Visible : Visibility.Collapsed;
             m_ctrlDirectoryView.Visibility = l_directory.hasSIF ? Visibility.Collapsed : Visibility.Visible;
             string l_strPath = l_directory.name;

@@ -5,6 +5,7 @@ using System.Windows.Documents;
 using IXRIRIO.CommonWPFControls;
 using IXRIRIO.CoreObjects;
 using IXRIRIO.TroFileManager;
+using IXRIRIO.TrovisCommonSIF;
 using IXRIRIO.TrovisView4Logic;
 
 namespace IXRIRIO.TV4DatabasePrinter
@@ -33,12 +34,15 @@ namespace IXRIRIO.TV4DatabasePrinter
         }
 
         /// <summary>
-        /// Prints one directory: its SIF GUI object when that is a WPF element, otherwise its
+        /// Prints one directory: the page of its SIF GUI object (or the object when that is a WPF
+        /// element), otherwise its
         /// parameters under the database's title.
         /// </summary>
         public void print(CTV4Directory a_directory, CTV4BaseDatabase a_database, TPrintOptions a_options)
         {
-            FrameworkElement l_sif = a_directory.createSIF() as FrameworkElement;
+            object l_sifObject = a_directory.createSIF();
+            ISifWPFGui l_sifGui = l_sifObject as ISifWPFGui;
+            FrameworkElement l_sif = l_sifGui != null ? l_sifGui.getGuiObject(a_database) : l_sifObject as FrameworkElement;
             if (l_sif != null)
             {
                 print(l_sif, a_database, a_options);
