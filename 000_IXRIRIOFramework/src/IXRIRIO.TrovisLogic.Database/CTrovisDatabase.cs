@@ -1,3 +1,4 @@
+using System;
 using IXRIRIO.TrovisView4Logic;
 using IXRIRIO.TV4Interfaces;
 
@@ -21,13 +22,23 @@ namespace IXRIRIO.TrovisLogic.Database
         public IMessageBoxProvider messageBoxProvider { get; set; }
 
         /// <summary>
-        /// "MessageBoxProvider": the message box provider.
+        /// Makes a new adapter over the program's device connection.
+        /// </summary>
+        public Func<IEasyCommunicationAdapter> createEasyCommunicationAdapter { get; set; }
+
+        /// <summary>
+        /// "MessageBoxProvider": the message box provider; "EasyCommunicationAdapter": a new
+        /// adapter, disposed by the caller.
         /// </summary>
         public override object getAdditionalValue(string a_strKey)
         {
             if (a_strKey == "MessageBoxProvider")
             {
                 return messageBoxProvider;
+            }
+            if (a_strKey == "EasyCommunicationAdapter" && createEasyCommunicationAdapter != null)
+            {
+                return createEasyCommunicationAdapter();
             }
             return base.getAdditionalValue(a_strKey);
         }

@@ -2,8 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
+using IXRIRIO.BaseInterfacesAndTypes;
 using IXRIRIO.CoreObjects;
+using IXRIRIO.SbcSCSClient;
+using IXRIRIO.SdcBaseGUI;
 using IXRIRIO.TroFileManager;
 using IXRIRIO.TrovisLogic.Database;
 using IXRIRIO.TV4Interfaces;
@@ -13,8 +17,8 @@ namespace IXRIRIO.TrovisView4Logic
     /// <summary>
     /// The program's control of the current project: its module database, file name and project
     /// data, the navigation through the directory tree, export, version conversion and the device
-    /// connection state. It asks the user only through the callbacks that the GUI sets, and raises
-    /// its events on the thread that calls it.
+    /// connection through the module's protocol plug-in. It asks the user only through the
+    /// callbacks that the GUI sets, and raises its events on the thread that calls it.
     /// </summary>
     public class CApplicationControlManager
     {
@@ -32,6 +36,21 @@ namespace IXRIRIO.TrovisView4Logic
         /// whether a device connection is open
         /// </summary>
         private bool m_bDeviceConnectionOpen;
+
+        /// <summary>
+        /// the protocol plug-in of the current module, null until it is needed
+        /// </summary>
+        private ISdcBaseGUI m_sdcBaseGUI;
+
+        /// <summary>
+        /// the parameters read cyclically while online, each with the value last taken from the device
+        /// </summary>
+        private Dictionary<CTV4Parameter, KeyValuePair<CReadWriteParameter, string>> m_cyclicParameters;
+
+        /// <summary>
+        /// applies the cyclically read values while online
+        /// </summary>
+        private Timer m_cyclicTimer;
 
         /// <summary>
         /// Raised after the current directory changed.
@@ -295,16 +314,171 @@ namespace IXRIRIO.TrovisView4Logic
         }
 
         /// <summary>
-        /// Starts the addressing dialog of the module's protocol plug-in for a_strAddress (null: the
-        /// plug-in's own) and reports to a_finished (may be null) whether a device was addressed.
-        /// The protocol plug-ins come with the device connection; until then no module offers
-        /// addressing and the outcome is false.
+        /// The protocol plug-in of the current module (its Protocol gui), created by type name on
+        /// first use with its connection set up (showServerDialog(false)); null without a project.
+        /// </summary>
+        public ISdcBaseGUI sdcBaseGUI
+        {
+            get
+            {
+                if (m_sdcBaseGUI == null && database != null)
+                {
+                    CSdcProtocolTable l_protocol = (CSdcProtocolTable)database.currentMainTable.currentSdcProtocolTable;
+                    m_sdcBaseGUI = (ISdcBaseGUI)Activator.CreateInstance(Type.GetType(l_protocol.guiTypeName, true));
+                    m_sdcBaseGUI.language = database.language;
+                    m_sdcBaseGUI.showServerDialog(false);
+                }
+                return m_sdcBaseGUI;
+            }
+        }
+
+        /// <summary>
+        /// Connects the device and reads its parameters cyclically; values the device changes are
+        /// taken into the database until goOffline.
+        /// </summary>
+        public void goOnline()
+        {
+            openConnection();
+            m_cyclicParameters = database.parameters.Where(p => p.communicationItem != null).ToDictionary(p => p,
+                p => new KeyValuePair<CReadWriteParameter, string>(new CReadWriteParameter() { id = p.communicationItem }, p.Value));
+            m_sdcBaseGUI.remoteClientConnection.readParametersCyclic(m_cyclicParameters.Values.Select(p => p.Key).ToList());
+            m_cyclicTimer = new Timer(s => invoke(new Action(applyCyclicValues)), null, 1000, 1000);
+        }
+
+        /// <summary>
+        /// Disconnects the device and drops the protocol plug-in.
+        /// </summary>
+        public void goOffline()
+        {
+            if (m_cyclicTimer != null)
+            {
+                m_cyclicTimer.Dispose();
+                m_cyclicTimer = null;
+            }
+            m_cyclicParameters = null;
+            if (m_sdcBaseGUI != null)
+            {
+                m_sdcBaseGUI.remoteClientConnection.disconnectFromDevice();
+                if (m_sdcBaseGUI is IDisposable)
+                {
+                    ((IDisposable)m_sdcBaseGUI).Dispose();
+                }
+                m_sdcBaseGUI = null;
+            }
+            isDeviceConnectionOpen = false;
+        }
+
+        /// <summary>
+        /// Reads the module's parameters from the device into the database; a connection is opened
+        /// for it when offline. Errors are shown; returns true when all were read.
+        /// </summary>
+        public bool readFromDevice()
+        {
+            List<CTV4Parameter> l_parameters = database.parameters.Where(p => p.communicationItem != null).ToList();
+            List<CReadWriteParameter> l_values = l_parameters.Select(p => new CReadWriteParameter() { id = p.communicationItem }).ToList();
+            bool l_bOpened = !isDeviceConnectionOpen;
+            if (l_bOpened)
+            {
+                openConnection();
+            }
+            try
+            {
+                transfer(m_sdcBaseGUI.remoteClientConnection, l_values, false);
+                for (int i = 0; i < l_parameters.Count; i++)
+                {
+                    if (l_values[i].errorEnum == RWParameterErrorEnum.Ok)
+                    {
+                        l_parameters[i].Value = l_values[i].data;
+                    }
+                }
+                return showErrors(l_parameters, l_values);
+            }
+            finally
+            {
+                if (l_bOpened)
+                {
+                    goOffline();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Writes the module's parameters to the device between its prewrite and postwrite
+        /// actions (the parameters first, then the action's items); a refused prewrite writes
+        /// nothing. A connection is opened for it when offline. Errors are shown; returns true when
+        /// all were written.
+        /// </summary>
+        public bool writeToDevice()
+        {
+            List<CTV4Parameter> l_parameters = database.parameters.Where(p => p.communicationItem != null).ToList();
+            bool l_bOpened = !isDeviceConnectionOpen;
+            if (l_bOpened)
+            {
+                openConnection();
+            }
+            try
+            {
+                if (!database.runActions("prewrite", l_parameters.ToList<ITreeItem>()))
+                {
+                    return false;
+                }
+                List<CReadWriteParameter> l_values = l_parameters.Select(p => new CReadWriteParameter() { id = p.communicationItem, data = p.Value }).ToList();
+                transfer(m_sdcBaseGUI.remoteClientConnection, l_values, true);
+                return showErrors(l_parameters, l_values) && database.runActions("postwrite", l_parameters.ToList<ITreeItem>());
+            }
+            finally
+            {
+                if (l_bOpened)
+                {
+                    goOffline();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Shows the addressing dialog of the module's protocol plug-in for a_strAddress (null: the
+        /// plug-in's own) and reports to a_finished (may be null) whether a device was addressed;
+        /// false when the plug-in has no addressing dialog.
         /// </summary>
         public void beginShowAddressingDialog(string a_strAddress, Action<bool> a_finished)
         {
+            bool l_bAddressed = sdcBaseGUI != null && sdcBaseGUI.hasAddressingDialog && !string.IsNullOrEmpty(sdcBaseGUI.showAddressingDialog(a_strAddress));
             if (a_finished != null)
             {
-                a_finished(false);
+                a_finished(l_bAddressed);
+            }
+        }
+
+        /// <summary>
+        /// Runs a read or write job and waits until the module has set the result of every
+        /// parameter (its timeStamp); results still missing after a minute get Timeout.
+        /// </summary>
+        internal static void transfer(IRemoteClientConnection a_connection, IList<CReadWriteParameter> a_parameters, bool a_bWrite)
+        {
+            foreach (CReadWriteParameter l_parameter in a_parameters)
+            {
+                l_parameter.timeStamp = 0;
+            }
+            if (a_bWrite)
+            {
+                a_connection.writeParametersToDeviceAsync("write", a_parameters, null);
+            }
+            else
+            {
+                a_connection.readParametersFromDeviceAsync("read", a_parameters, null);
+            }
+            DateTime l_end = DateTime.UtcNow.AddMinutes(1);
+            while (a_parameters.Any(p => p.timeStamp == 0))
+            {
+                if (DateTime.UtcNow > l_end)
+                {
+                    foreach (CReadWriteParameter l_parameter in a_parameters.Where(p => p.timeStamp == 0))
+                    {
+                        l_parameter.errorEnum = RWParameterErrorEnum.Timeout;
+                    }
+                    return;
+                }
+                Thread.Sleep(10);
             }
         }
 
@@ -315,6 +489,7 @@ namespace IXRIRIO.TrovisView4Logic
         {
             CTrovisDatabase l_database = new CTrovisDatabase(CTV4BaseDatabase.getModuleFileName(a_strModuleKey));
             l_database.messageBoxProvider = messageBoxProvider;
+            l_database.createEasyCommunicationAdapter = () => new CEasyCommunicationAdapter(isDeviceConnectionOpen ? m_sdcBaseGUI : null);
             return l_database;
         }
 
@@ -324,6 +499,7 @@ namespace IXRIRIO.TrovisView4Logic
         /// </summary>
         private void setProject(CTrovisDatabase a_database, string a_strFileName, CTroProjectData a_projectData)
         {
+            goOffline();
             a_database.runActions("change", new List<ITreeItem>());
             a_database.modified = false;
             database = a_database;
@@ -331,6 +507,70 @@ namespace IXRIRIO.TrovisView4Logic
             projectData = a_projectData;
             raise(versionChangedEvent);
             openRoot();
+        }
+
+        /// <summary>
+        /// Hands the plug-in the module's communication parameters and connects the device.
+        /// </summary>
+        private void openConnection()
+        {
+            ISdcBaseGUI l_gui = sdcBaseGUI;
+            l_gui.setCommunicationParameters(new SortedList<string, string>(((CSdcProtocolTable)database.currentMainTable.currentSdcProtocolTable).communicationParameters));
+            l_gui.remoteClientConnection.connectToDevice();
+            isDeviceConnectionOpen = true;
+        }
+
+        /// <summary>
+        /// Takes the values that the device changed since they were last taken into the database.
+        /// </summary>
+        private void applyCyclicValues()
+        {
+            Dictionary<CTV4Parameter, KeyValuePair<CReadWriteParameter, string>> l_parameters = m_cyclicParameters;
+            foreach (CTV4Parameter l_parameter in l_parameters == null ? new List<CTV4Parameter>() : l_parameters.Keys.ToList())
+            {
+                CReadWriteParameter l_value = l_parameters[l_parameter].Key;
+                string l_strData = l_value.data;
+                if (l_value.errorEnum == RWParameterErrorEnum.Ok && l_value.timeStamp != 0 && l_strData != l_parameters[l_parameter].Value)
+                {
+                    l_parameters[l_parameter] = new KeyValuePair<CReadWriteParameter, string>(l_value, l_strData);
+                    l_parameter.Value = l_strData;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Shows the read or write errors through the message box provider; true when there are none.
+        /// </summary>
+        private bool showErrors(List<CTV4Parameter> a_parameters, List<CReadWriteParameter> a_values)
+        {
+            List<string> l_errors = new List<string>();
+            for (int i = 0; i < a_parameters.Count; i++)
+            {
+                if (a_values[i].errorEnum != RWParameterErrorEnum.Ok)
+                {
+                    l_errors.Add(a_parameters[i].name + ": " + m_sdcBaseGUI.getParameterErrorText(a_values[i]));
+                }
+            }
+            if (l_errors.Count > 0 && messageBoxProvider != null)
+            {
+                messageBoxProvider.Show(string.Join(Environment.NewLine, l_errors), database.applicationTitle, ProviderMessageBoxButtons.OK, ProviderMessageBoxIcon.Exclamation);
+            }
+            return l_errors.Count == 0;
+        }
+
+        /// <summary>
+        /// Runs a_method through invokeObject when set, otherwise on the calling thread.
+        /// </summary>
+        private void invoke(Delegate a_method)
+        {
+            if (invokeObject != null)
+            {
+                invokeObject.beginInvoke(a_method, new object[0]);
+            }
+            else
+            {
+                a_method.DynamicInvoke();
+            }
         }
 
         /// <summary>
