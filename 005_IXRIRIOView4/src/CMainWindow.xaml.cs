@@ -71,6 +71,8 @@ namespace IXRIRIO.View4
                 {
                     m_sif.isOnlineModeActive = l_manager.isDeviceConnectionOpen;
                 }
+                m_ctrlGoOnlineMenuItem.IsEnabled = !l_manager.isDeviceConnectionOpen;
+                m_ctrlGoOfflineMenuItem.IsEnabled = l_manager.isDeviceConnectionOpen;
             });
             CGUIResourceManager.resourceManager.languageChangedEvent += (s, e) => onGUIThread(translate);
             foreach (ITV4AddOn l_addOn in CProgramm.addOnManager.addOns)
@@ -238,6 +240,38 @@ namespace IXRIRIO.View4
                 if (CProgramm.applicationControlManager.loadFile(l_strFile))
                 {
                     CRecentFileList.openFile(l_strFile);
+                }
+            }
+            catch (Exception l_exception)
+            {
+                CHandledExceptionDlg.show(l_exception);
+            }
+        }
+
+        /// <summary>
+        /// Goes online or offline, reads from or writes to the device; the manager shows the
+        /// device's errors, anything else is reported here.
+        /// </summary>
+        private void deviceMenuItem_Click(object sender, RoutedEventArgs e)
+        {
+            CApplicationControlManager l_manager = CProgramm.applicationControlManager;
+            try
+            {
+                if (sender == m_ctrlGoOnlineMenuItem)
+                {
+                    l_manager.goOnline();
+                }
+                else if (sender == m_ctrlGoOfflineMenuItem)
+                {
+                    l_manager.goOffline();
+                }
+                else if (sender == m_ctrlReadFromDeviceMenuItem)
+                {
+                    l_manager.readFromDevice();
+                }
+                else
+                {
+                    l_manager.writeToDevice();
                 }
             }
             catch (Exception l_exception)
