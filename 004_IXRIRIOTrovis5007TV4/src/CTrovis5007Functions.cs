@@ -71,11 +71,13 @@ namespace IXRIRIO.Trovis5007_TV4
         {
             CStaticLanguage.rm.setLanguage(a_applicationInfo.language);
             List<ITreeItem> l_items = new List<ITreeItem>(a_items);
+            // header: view type, bargraph text and value, TAG, cell range id, cell count and three
+            // items per cell; the view model reads as many cells as the cell count says
+            int l_cellCount = Math.Min(Math.Max(a_items[5].intValue, 0), CTrovis5007Constants.MEASURING_CELL_COUNT);
+            l_items.RemoveRange(6 + 3 * l_cellCount, 3 * (CTrovis5007Constants.MEASURING_CELL_COUNT - l_cellCount));
             if (a_items[0].intValue == 1)
             {
-                // header: view type, bargraph text and value, TAG, cell range id, cell count and
-                // three items per cell
-                int l_headerCount = 6 + 3 * a_items[5].intValue;
+                int l_headerCount = 6 + 3 * l_cellCount;
                 l_items.RemoveRange(l_headerCount, l_items.Count - l_headerCount - FLOW_ITEM_COUNT);
             }
             COverviewWindowView l_window = new COverviewWindowView(a_applicationInfo);

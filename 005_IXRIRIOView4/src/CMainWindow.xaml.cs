@@ -234,18 +234,7 @@ namespace IXRIRIO.View4
         /// </summary>
         private void recentFileMenuItem_Click(object sender, RoutedEventArgs e)
         {
-            string l_strFile = (string)((MenuItem)sender).Tag;
-            try
-            {
-                if (CProgramm.applicationControlManager.loadFile(l_strFile))
-                {
-                    CRecentFileList.openFile(l_strFile);
-                }
-            }
-            catch (Exception l_exception)
-            {
-                CHandledExceptionDlg.show(l_exception);
-            }
+            CProgramm.openFile((string)((MenuItem)sender).Tag);
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace IXRIRIO.View4
             applicationControlManager.language = CGUIResourceManager.resourceManager.getLanguage();
             applicationControlManager.messageBoxProvider = new CWPFMessageBoxProvider();
             applicationControlManager.newFileAskUserCallback = askNewFile;
-            if (!(a_args.Length > 0 && loadStartFile(a_args[0])) && !applicationControlManager.newFile())
+            if (!(a_args.Length > 0 && openFile(a_args[0])) && !startNewFile())
             {
                 return;
             }
@@ -84,29 +84,39 @@ namespace IXRIRIO.View4
                 l_settings[l_property.Name] = Convert.ToString(Properties.Settings.Default[l_property.Name], CultureInfo.InvariantCulture);
             }
             addOnManager.startAddOns(Properties.Settings.Default.addOns.Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries),
-                database, l_settings);
-            CTV4BaseDatabase l_handedOn = database;
-            applicationControlManager.versionChangedEvent += (s, e) =>
-            {
-                if (database != l_handedOn)
-                {
-                    l_handedOn = database;
-                    addOnManager.setDatabase(l_handedOn);
-                }
-            };
+                applicationControlManager, l_settings);
         }
 
         /// <summary>
-        /// Loads the project file the program was started with; false (after telling why) when it
-        /// cannot be loaded.
+        /// The start's new project; false when the user chose none or it failed (after telling why).
         /// </summary>
-        private static bool loadStartFile(string a_strFileName)
+        private static bool startNewFile()
         {
             try
             {
-                applicationControlManager.loadFile(a_strFileName);
-                CRecentFileList.openFile(a_strFileName);
-                return true;
+                return applicationControlManager.newFile();
+            }
+            catch (Exception l_exception)
+            {
+                CHandledExceptionDlg.show(l_exception);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Loads a project file and puts it at the top of the recent files; false (after telling
+        /// why) when it cannot be loaded.
+        /// </summary>
+        internal static bool openFile(string a_strFileName)
+        {
+            try
+            {
+                if (applicationControlManager.loadFile(a_strFileName))
+                {
+                    CRecentFileList.openFile(a_strFileName);
+                    return true;
+                }
+                return false;
             }
             catch (Exception l_exception)
             {

@@ -34,14 +34,21 @@ namespace IXRIRIO.Tests
         [Fact]
         public void AddOnsGetTheDatabaseAndSettingsBeforeTheyStartAndEveryNewDatabase()
         {
-            CAddOnManager l_manager = new CAddOnManager();
-            CTrovisDatabase l_db = new CTrovisDatabase(CTV4BaseDatabase.getModuleFileName("Trovis6495"));
+            string l_strModule = "Trovis6495";
+            CApplicationControlManager l_manager = new CApplicationControlManager();
+            l_manager.newFileAskUserCallback = (out string a_strKey, out int a_nVersion) => { a_strKey = l_strModule; a_nVersion = 120; return true; };
+            l_manager.newFile();
             string l_strType = typeof(CRecordingAddOn).FullName + ", IXRIRIO.Tests";
-            l_manager.startAddOns(new string[] { l_strType, l_strType }, l_db, new Dictionary<string, string> { { "x", "1" } });
+            new CAddOnManager().startAddOns(new string[] { l_strType, l_strType }, l_manager, new Dictionary<string, string> { { "x", "1" } });
             Assert.Equal(new string[] { "database Trovis6495", "settings 1", "start", "database Trovis6495", "settings 1", "start", "completed", "completed" },
                 CRecordingAddOn.calls);
+
             CRecordingAddOn.calls.Clear();
-            l_manager.setDatabase(new CTrovisDatabase(CTV4BaseDatabase.getModuleFileName("TrovisE71")));
+            bool l_bDummy;
+            l_manager.convertVersion(110, out l_bDummy, out l_bDummy, out l_bDummy);
+            Assert.Empty(CRecordingAddOn.calls);
+            l_strModule = "TrovisE71";
+            l_manager.newFile();
             Assert.Equal(new string[] { "database TrovisE71", "database TrovisE71" }, CRecordingAddOn.calls);
         }
 

@@ -155,6 +155,11 @@ namespace IXRIRIO.Tests
             l_db.getParameter("cellRange").intValue = 600;
             l_evaluation = CTrovis5007Functions.createFillingLevelEvaluation(itemsOf(l_db, "evaluateFillingLevel"));
             Assert.Equal(new[] { false, true, false, true, false, true, true, true }, l_evaluation.TankData.Select(row => row.IsValid));
+
+            // fewer cells in use leave the media where the module lists them
+            l_db.getParameter("cellCount").intValue = 2;
+            l_evaluation = CTrovis5007Functions.createFillingLevelEvaluation(itemsOf(l_db, "evaluateFillingLevel"));
+            Assert.Equal("Oxygen", l_evaluation.TankData[0].Identifier);
         }
 
         [Fact]

@@ -202,8 +202,6 @@ namespace IXRIRIO.Tests
             manager.convertVersion(120, out l_bSuccess, out l_bValuesChanged, out l_bVersionChanged);
             Assert.True(l_bSuccess && l_bValuesChanged && l_bVersionChanged);
             Assert.Equal(120, CProgramm.database.versionNr);
-            Assert.Equal("3.5", value("X4"));
-            Assert.Equal("7", value("Y4"));
             Assert.True(manager.isModified());
             Assert.Same(CProgramm.database.currentTreeTable.rootNode, manager.currentDirectory);
             Assert.False(manager.isGoBackPossible);

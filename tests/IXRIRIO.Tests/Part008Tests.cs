@@ -12,9 +12,30 @@ namespace IXRIRIO.Tests
     /// simulated 5578 controller (firmware 250, hardware 1) per process, so all tests that reach
     /// it stay in this class and run one after the other.
     /// </summary>
-    public class Part008Tests
+    public class Part008Tests : IDisposable
     {
         private const string TOPIC = "5578_2_250";
+
+        /// <summary>
+        /// The module's cold-start image file, and its content before the test (null: none).
+        /// </summary>
+        private static readonly string m_strImageFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\LandeBex\KTCommSCM\", "KaltstartAbbild.bin");
+        private readonly byte[] m_userImage = File.Exists(m_strImageFile) ? File.ReadAllBytes(m_strImageFile) : null;
+
+        /// <summary>
+        /// Puts the user's cold-start image back.
+        /// </summary>
+        public void Dispose()
+        {
+            if (m_userImage != null)
+            {
+                File.WriteAllBytes(m_strImageFile, m_userImage);
+            }
+            else if (File.Exists(m_strImageFile))
+            {
+                File.Delete(m_strImageFile);
+            }
+        }
 
         [Fact]
         public void ColdStartImage_SavedImageLoadsBack()
@@ -35,8 +56,7 @@ namespace IXRIRIO.Tests
         [Fact]
         public void ColdStartImage_WithoutFile_LoadsNoImageAndNoError()
         {
-            string l_strFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\LandeBex\KTCommSCM\";
-            File.Delete(Path.Combine(l_strFolder, "KaltstartAbbild.bin"));
+            File.Delete(m_strImageFile);
 
             ModulDatenaustausch.SpeicherabbildRegler l_loaded = ModulDatenaustausch.KaltstartabbildAustausch.Laden();
 
@@ -60,6 +80,16 @@ namespace IXRIRIO.Tests
 
             Assert.Equal("KT-01", read("15:8", 41));
             Assert.Equal("7", read("1", 40));
+        }
+
+        [Fact]
+        public void DayOfYearAtOddPosition_ReadsBack_AndKeepsTheByteAfterIt()
+        {
+            write("1", 63, "2");
+            write("10", 61, "60");
+
+            Assert.Equal("60", read("10", 61));
+            Assert.Equal("2", read("1", 63));
         }
 
         [Fact]

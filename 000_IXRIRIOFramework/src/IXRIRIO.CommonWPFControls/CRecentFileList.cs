@@ -21,11 +21,6 @@ namespace IXRIRIO.CommonWPFControls
         private static readonly string m_strListFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "IXRIRIO", "RecentFiles.txt");
 
         /// <summary>
-        /// Raised after the list changed.
-        /// </summary>
-        public static event EventHandler filesChangedEvent;
-
-        /// <summary>
         /// The files, newest first.
         /// </summary>
         public static List<string> files
@@ -44,10 +39,6 @@ namespace IXRIRIO.CommonWPFControls
             l_files.Insert(0, l_strFullName);
             Directory.CreateDirectory(Path.GetDirectoryName(m_strListFile));
             File.WriteAllLines(m_strListFile, l_files.Take(MAX_FILES));
-            if (filesChangedEvent != null)
-            {
-                filesChangedEvent(null, EventArgs.Empty);
-            }
         }
     }
 }

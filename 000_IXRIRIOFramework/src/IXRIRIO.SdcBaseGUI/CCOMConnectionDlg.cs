@@ -59,16 +59,14 @@ namespace IXRIRIO.SdcBaseGUI
         }
 
         /// <summary>
-        /// Closes with OK only when a connection is chosen.
+        /// Closes with OK; without a chosen connection the connection stays unspecified.
         /// </summary>
         private void onOK()
         {
-            if (m_ctrlConnection.SelectedIndex < 0)
+            if (m_ctrlConnection.SelectedIndex >= 0)
             {
-                m_ctrlConnection.Focus();
-                return;
+                m_connection.connection = m_connections[m_ctrlConnection.SelectedIndex];
             }
-            m_connection.connection = m_connections[m_ctrlConnection.SelectedIndex];
             DialogResult = true;
         }
     }

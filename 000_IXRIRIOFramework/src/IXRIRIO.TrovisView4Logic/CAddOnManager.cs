@@ -26,14 +26,16 @@ namespace IXRIRIO.TrovisView4Logic
 
         /// <summary>
         /// Creates each add-on ("Namespace.Class, Assembly", internal classes too), hands it the
-        /// database and the settings and starts it; once all have started, tells each of them.
+        /// manager's database and the settings and starts it; once all have started, tells each of
+        /// them. Each new database of the manager (new or loaded project) is handed on.
         /// </summary>
-        public void startAddOns(IEnumerable<string> a_typeNames, IBaseDatabase a_database, Dictionary<string, string> a_otherSettings)
+        public void startAddOns(IEnumerable<string> a_typeNames, CApplicationControlManager a_manager, Dictionary<string, string> a_otherSettings)
         {
+            IBaseDatabase l_handedOn = a_manager.database;
             foreach (string l_strTypeName in a_typeNames)
             {
                 ITV4AddOn l_addOn = (ITV4AddOn)Activator.CreateInstance(Type.GetType(l_strTypeName, true), true);
-                l_addOn.setDatabase(a_database);
+                l_addOn.setDatabase(l_handedOn);
                 l_addOn.setOtherSettings(a_otherSettings);
                 l_addOn.startAddOn();
                 addOns.Add(l_addOn);
@@ -42,17 +44,17 @@ namespace IXRIRIO.TrovisView4Logic
             {
                 l_addOn.startAddOnsCompleted();
             }
-        }
-
-        /// <summary>
-        /// Hands a new database to every add-on.
-        /// </summary>
-        public void setDatabase(IBaseDatabase a_database)
-        {
-            foreach (ITV4AddOn l_addOn in addOns)
+            a_manager.versionChangedEvent += (s, e) =>
             {
-                l_addOn.setDatabase(a_database);
-            }
+                if (a_manager.database != l_handedOn)
+                {
+                    l_handedOn = a_manager.database;
+                    foreach (ITV4AddOn l_addOn in addOns)
+                    {
+                        l_addOn.setDatabase(l_handedOn);
+                    }
+                }
+            };
         }
     }
 }

@@ -363,7 +363,11 @@ namespace IXRIRIO.TrovisView4Logic
             m_cyclicParameters = null;
             if (m_sdcBaseGUI != null)
             {
-                m_sdcBaseGUI.remoteClientConnection.disconnectFromDevice();
+                // A plug-in whose server dialog was cancelled has no connection to close.
+                if (m_sdcBaseGUI.remoteClientConnection != null)
+                {
+                    m_sdcBaseGUI.remoteClientConnection.disconnectFromDevice();
+                }
                 if (m_sdcBaseGUI is IDisposable)
                 {
                     ((IDisposable)m_sdcBaseGUI).Dispose();

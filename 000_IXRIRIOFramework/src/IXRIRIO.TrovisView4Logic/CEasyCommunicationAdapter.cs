@@ -81,14 +81,22 @@ namespace IXRIRIO.TrovisView4Logic
                 }
                 else
                 {
-                    CApplicationControlManager.transfer(l_gui.remoteClientConnection, new List<CReadWriteParameter>() { a_parameter }, a_bWrite);
-                    if (a_parameter.errorEnum != RWParameterErrorEnum.Ok)
+                    try
                     {
-                        l_args.errorText = l_gui.getParameterErrorText(a_parameter);
+                        CApplicationControlManager.transfer(l_gui.remoteClientConnection, new List<CReadWriteParameter>() { a_parameter }, a_bWrite);
+                        if (a_parameter.errorEnum != RWParameterErrorEnum.Ok)
+                        {
+                            l_args.errorText = l_gui.getParameterErrorText(a_parameter);
+                        }
+                        else if (!a_bWrite && !double.TryParse(a_parameter.data, NumberStyles.Float, CultureInfo.InvariantCulture, out l_dValue))
+                        {
+                            l_args.errorText = a_parameter.id + ": \"" + a_parameter.data + "\" is no number.";
+                        }
                     }
-                    else if (!a_bWrite && !double.TryParse(a_parameter.data, NumberStyles.Float, CultureInfo.InvariantCulture, out l_dValue))
+                    catch (Exception l_exception)
                     {
-                        l_args.errorText = a_parameter.id + ": \"" + a_parameter.data + "\" is no number.";
+                        // A failed transfer is a failed request: the waiting user gets the error event.
+                        l_args.errorText = l_exception.Message;
                     }
                 }
                 l_args.intValue = (int)Math.Round(l_dValue);

@@ -24,5 +24,10 @@ namespace IXRIRIO.StandardTrovis5007_TV4
         /// Number of media the device keeps.
         /// </summary>
         public const int MEDIA_COUNT = 8;
+
+        /// <summary>
+        /// Number of measuring cells the module lists; the cell count says how many are used.
+        /// </summary>
+        public const int MEASURING_CELL_COUNT = 3;
     }
 }

@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using IXRIRIO.Common;
 using IXRIRIO.CoreObjects;
+using IXRIRIO.StandardTrovis5007_TV4;
 using IXRIRIO.StandardTrovis5007_TV4.Containers;
 using IXRIRIO.StandardTrovis5007_TV4.Media;
 
@@ -77,14 +79,14 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
             public double UpperLimit { get; }
 
             /// <summary>
-            /// Reads the installed cell's range, the number of cells and per cell range, lower and
-            /// upper limit, and returns the installed cell; a range not in the table gives the span
-            /// 0 up to the range, as in the overview.
+            /// Reads the installed cell's range, the number of cells and per listed cell range, lower
+            /// and upper limit (of which the first cell count are used), and returns the installed
+            /// cell; a range not in the table gives the span 0 up to the range, as in the overview.
             /// </summary>
             public static MeasuringCellInfo createFromData(IList<ITreeItem> a_data, ref int a_index)
             {
                 int l_installedRange = a_data[a_index].intValue;
-                int l_count = a_data[a_index + 1].intValue;
+                int l_count = Math.Min(a_data[a_index + 1].intValue, CTrovis5007Constants.MEASURING_CELL_COUNT);
                 MeasuringCellInfo l_cell = new MeasuringCellInfo(l_installedRange, 0, l_installedRange);
                 for (int i = 0; i < l_count; i++)
                 {
@@ -94,7 +96,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
                         l_cell = new MeasuringCellInfo(l_installedRange, a_data[l_offset + 1].doubleValue, a_data[l_offset + 2].doubleValue);
                     }
                 }
-                a_index += 2 + 3 * l_count;
+                a_index += 2 + 3 * CTrovis5007Constants.MEASURING_CELL_COUNT;
                 return l_cell;
             }
         }

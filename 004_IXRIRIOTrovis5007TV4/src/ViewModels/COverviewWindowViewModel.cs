@@ -1,6 +1,7 @@
 using IXRIRIO.CommonWPFControls;
 using IXRIRIO.CoreObjects;
 using IXRIRIO.Common;
+using IXRIRIO.PureBaseTools;
 using IXRIRIO.StandardTrovis5007_TV4;
 using IXRIRIO.StandardTrovis5007_TV4.Characteristics;
 using IXRIRIO.StandardTrovis5007_TV4.Containers;

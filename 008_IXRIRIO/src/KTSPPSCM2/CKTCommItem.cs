@@ -2883,7 +2883,7 @@ namespace IXRIRIO.KTSPPSCM2
                             for (int i = 0; i < numOffset; i++)
                             {
                                 usValue = 0;
-                                if (m_DataMap.TryGetValue(m_registers[0], out usValue))
+                                if (m_DataMap.TryGetValue(m_registers[i], out usValue))
                                 {
                                     m_DataMap.Add(m_registers[i], (ushort)((aValues[i] << (i == 0 ? 8 : 0)) | ((int)usValue)));
                                 }

@@ -195,11 +195,8 @@ namespace IXRIRIO.Trovis5007_TV4.UserDatabase.Services
         {
             save();
             a_handler?.Invoke(this, a_e);
-            if (!IsUserDatabaseModified)
-            {
-                IsUserDatabaseModified = true;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsUserDatabaseModified)));
-            }
+            IsUserDatabaseModified = true;
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsUserDatabaseModified)));
         }
 
         /// <summary>
