@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using IXRIRIO.BaseInterfacesAndTypes;
 using IXRIRIO.SdcSSP5GUI;
@@ -138,6 +139,23 @@ namespace IXRIRIO.Tests
             m_manager.goOnline();
             Assert.Equal("13", device(adapter(), "X1"));
             Assert.Equal("1", device(adapter(), "SCRIPT_ACTIVATE"));
+            m_manager.goOffline();
+        }
+
+        [Fact]
+        public void WriteFromADirectoryAsksForTheDifferingAlarmLockAndWritesThatDirectoryOnly()
+        {
+            setDevice("IN_SWITCH", "0", "ALARM_LOCK", "1", "ADDRESS", "5", "X1", "0");
+            m_manager.database.getParameter("X1").Value = "15";
+            m_manager.database.getParameter("Address").Value = "7";
+            m_manager.openDirectory(((CTV4Directory)m_manager.currentDirectory.treeItemDirectory).directories.Single(d => d.name == "Characteristic"));
+
+            Assert.True(m_manager.writeToDevice());
+
+            Assert.Equal(new[] { m_manager.database.getParameter("PromptAlarm").Value }, m_boxes.texts);
+            m_manager.goOnline();
+            Assert.Equal("15", device(adapter(), "X1"));
+            Assert.Equal("5", device(adapter(), "ADDRESS"));
             m_manager.goOffline();
         }
 

@@ -412,14 +412,16 @@ namespace IXRIRIO.TrovisView4Logic
         }
 
         /// <summary>
-        /// Writes the module's parameters to the device between its prewrite and postwrite
-        /// actions (the parameters first, then the action's items); a refused prewrite writes
-        /// nothing. A connection is opened for it when offline. Errors are shown; returns true when
-        /// all were written.
+        /// Writes the parameters of the current directory and its sub-directories (from the root:
+        /// all of the module's) to the device between its prewrite and postwrite actions (the
+        /// parameters first, then the action's items); a refused prewrite writes nothing. A
+        /// connection is opened for it when offline. Errors are shown; returns true when all were
+        /// written.
         /// </summary>
         public bool writeToDevice()
         {
-            List<CTV4Parameter> l_parameters = database.parameters.Where(p => p.communicationItem != null).ToList();
+            HashSet<CTV4Parameter> l_shown = new HashSet<CTV4Parameter>(treeParameters((CTV4Directory)currentDirectory.treeItemDirectory));
+            List<CTV4Parameter> l_parameters = database.parameters.Where(p => p.communicationItem != null && l_shown.Contains(p)).ToList();
             bool l_bOpened = !isDeviceConnectionOpen;
             if (l_bOpened)
             {
@@ -561,7 +563,7 @@ namespace IXRIRIO.TrovisView4Logic
             {
                 if (a_values[i].errorEnum != RWParameterErrorEnum.Ok)
                 {
-                    l_errors.Add(a_parameters[i].name + ": " + m_sdcBaseGUI.getParameterErrorText(a_values[i]));
+                    l_errors.Add(a_parameters[i].name + ": " + errorText(m_sdcBaseGUI, a_values[i]));
                 }
             }
             if (l_errors.Count > 0 && messageBoxProvider != null)
@@ -569,6 +571,16 @@ namespace IXRIRIO.TrovisView4Logic
                 messageBoxProvider.Show(string.Join(Environment.NewLine, l_errors), database.applicationTitle, ProviderMessageBoxButtons.OK, ProviderMessageBoxIcon.Exclamation);
             }
             return l_errors.Count == 0;
+        }
+
+        /// <summary>
+        /// The plug-in's text of a read or write error; where it has none, the text that the
+        /// communication module gave the parameter; never null.
+        /// </summary>
+        internal static string errorText(ISdcBaseGUI a_gui, CReadWriteParameter a_parameter)
+        {
+            string l_strText = a_gui.getParameterErrorText(a_parameter);
+            return string.IsNullOrEmpty(l_strText) ? a_parameter.errorText ?? "" : l_strText;
         }
 
         /// <summary>
@@ -594,6 +606,14 @@ namespace IXRIRIO.TrovisView4Logic
             m_history.Clear();
             m_nHistoryIndex = -1;
             openDirectory(database.currentTreeTable.rootNode);
+        }
+
+        /// <summary>
+        /// The parameters of a directory and of its sub-directories.
+        /// </summary>
+        private static IEnumerable<CTV4Parameter> treeParameters(CTV4Directory a_directory)
+        {
+            return a_directory.parameters.Concat(a_directory.directories.SelectMany(treeParameters));
         }
 
         /// <summary>

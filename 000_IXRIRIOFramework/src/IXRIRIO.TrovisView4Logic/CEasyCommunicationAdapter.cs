@@ -86,7 +86,7 @@ namespace IXRIRIO.TrovisView4Logic
                         CApplicationControlManager.transfer(l_gui.remoteClientConnection, new List<CReadWriteParameter>() { a_parameter }, a_bWrite);
                         if (a_parameter.errorEnum != RWParameterErrorEnum.Ok)
                         {
-                            l_args.errorText = l_gui.getParameterErrorText(a_parameter);
+                            l_args.errorText = CApplicationControlManager.errorText(l_gui, a_parameter);
                         }
                         else if (!a_bWrite && !double.TryParse(a_parameter.data, NumberStyles.Float, CultureInfo.InvariantCulture, out l_dValue))
                         {
