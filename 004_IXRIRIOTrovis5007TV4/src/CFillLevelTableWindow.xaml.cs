@@ -37,6 +37,11 @@ namespace IXRIRIO.Trovis5007_TV4
         /// The measured medium.
         /// </summary>
         private readonly CMedium m_medium;
+
+        /// <summary>
+        /// True while the grid-point view is shown, false in the two percent views.
+        /// </summary>
+        private bool m_bGridPointView;
         #endregion
 
         #region Properties
@@ -179,11 +184,9 @@ namespace IXRIRIO.Trovis5007_TV4
                 using (StreamWriter writer = File.CreateText(saveFileDialog.FileName))
                 {
                     string line;
-                    // A row count equal to the grid point count is taken to mean the grid-point
-                    // view, whose ID column header is written; the ten-row percent views write "%"
-                    // instead. A characteristic with exactly ten grid points cannot be told apart
-                    // this way.
-                    if (fillLevelDataList.Count == m_characteristic.gridPointCount)
+                    // The grid-point view writes its ID column header; the percent views write
+                    // "%" instead.
+                    if (m_bGridPointView)
                     {
                         line = CMediaResources.languageStrings.get_LanguageString("m_ctrlDataTableIDGridViewColumnHeader.Content.Text");
                     }
@@ -253,6 +256,7 @@ namespace IXRIRIO.Trovis5007_TV4
             // Clears before refilling so that switching views replaces the rows instead of
             // appending to them.
             fillLevelDataList.Clear();
+            m_bGridPointView = false;
 
             for (int i = 10; i <= 100; i += 10)
             {
@@ -270,6 +274,7 @@ namespace IXRIRIO.Trovis5007_TV4
         private void loadPercentOfVolume()
         {
            fillLevelDataList.Clear();
+            m_bGridPointView = false;
 
             for (int i = 10; i <= 100; i += 10)
             {
@@ -287,6 +292,7 @@ namespace IXRIRIO.Trovis5007_TV4
         private void loadVolumeFromHeight()
         {
             fillLevelDataList.Clear();
+            m_bGridPointView = true;
 
            // Computed once before the loop because it does not depend on the grid point.
            double v = (m_container.getVolumeForLevel(referenceHeight) * (m_medium.shrinkFactor) * (m_medium.shrinkFactor) * (m_medium.shrinkFactor));

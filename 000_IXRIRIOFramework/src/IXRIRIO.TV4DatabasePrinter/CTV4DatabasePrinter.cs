@@ -2,6 +2,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using System.Windows.Media;
 using IXRIRIO.CommonWPFControls;
 using IXRIRIO.CoreObjects;
 using IXRIRIO.TroFileManager;
@@ -34,18 +35,20 @@ namespace IXRIRIO.TV4DatabasePrinter
         }
 
         /// <summary>
-        /// Prints one directory: the page of its SIF GUI object (or the object when that is a WPF
-        /// element), otherwise its
-        /// parameters under the database's title.
+        /// Prints one directory: its SIF GUI object through the SIF's print contract (or the object
+        /// when that is a WPF element), otherwise its parameters under the database's title.
         /// </summary>
         public void print(CTV4Directory a_directory, CTV4BaseDatabase a_database, TPrintOptions a_options)
         {
             object l_sifObject = a_directory.createSIF();
-            ISifWPFGui l_sifGui = l_sifObject as ISifWPFGui;
-            FrameworkElement l_sif = l_sifGui != null ? l_sifGui.getGuiObject(a_database) : l_sifObject as FrameworkElement;
-            if (l_sif != null)
+            if (l_sifObject is ISifWPFGui)
             {
-                print(l_sif, a_database, a_options);
+                printSif((ISifWPFGui)l_sifObject, a_database);
+                return;
+            }
+            if (l_sifObject is FrameworkElement)
+            {
+                print((FrameworkElement)l_sifObject, a_database, a_options);
                 return;
             }
             FlowDocument l_document = new FlowDocument();
@@ -67,6 +70,30 @@ namespace IXRIRIO.TV4DatabasePrinter
             a_element.Measure(new Size(l_dialog.PrintableAreaWidth, l_dialog.PrintableAreaHeight));
             a_element.Arrange(new Rect(a_element.DesiredSize));
             l_dialog.PrintVisual(a_element, a_database.applicationTitle);
+        }
+
+        /// <summary>
+        /// Prints a SIF page with its data core initialised: the SIF draws into a visual of its
+        /// minimum print size, which is printed; a zero size prints nothing.
+        /// </summary>
+        private static void printSif(ISifWPFGui a_sif, CTV4BaseDatabase a_database)
+        {
+            a_sif.getGuiObject(a_database);
+            Size l_size = (Size)a_sif.getMinPrintSize();
+            if (l_size.Width <= 0 || l_size.Height <= 0)
+            {
+                return;
+            }
+            DrawingVisual l_visual = new DrawingVisual();
+            using (DrawingContext l_graphics = l_visual.RenderOpen())
+            {
+                a_sif.print(l_graphics, new Rect(l_size));
+            }
+            PrintDialog l_dialog = new PrintDialog();
+            if (l_dialog.ShowDialog() == true)
+            {
+                l_dialog.PrintVisual(l_visual, a_database.applicationTitle);
+            }
         }
 
         /// <summary>

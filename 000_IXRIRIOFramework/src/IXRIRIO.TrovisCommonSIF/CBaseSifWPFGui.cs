@@ -52,12 +52,12 @@ namespace IXRIRIO.TrovisCommonSIF
         }
 
         /// <summary>
-        /// Smallest size the page needs in a printout.
+        /// ISifWPFGui: smallest size (a Size) the page needs in a printout.
         /// </summary>
         public abstract object getMinPrintSize();
 
         /// <summary>
-        /// Prints the page into a rectangle.
+        /// ISifWPFGui: draws the page into a_graphics (a DrawingContext) within a_rect (a Rect).
         /// </summary>
         public abstract void print(object a_graphics, object a_rect);
 

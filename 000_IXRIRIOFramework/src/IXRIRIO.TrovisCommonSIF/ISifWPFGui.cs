@@ -17,5 +17,15 @@ namespace IXRIRIO.TrovisCommonSIF
         /// The page to show for the program's application info (its database); created once.
         /// </summary>
         FrameworkElement getGuiObject(IApplicationInfo a_applicationInfo);
+
+        /// <summary>
+        /// Smallest size (a Size) the page needs in a printout; a zero size adds nothing to it.
+        /// </summary>
+        object getMinPrintSize();
+
+        /// <summary>
+        /// Draws the page for a printout into a_graphics (a DrawingContext) within a_rect (a Rect).
+        /// </summary>
+        void print(object a_graphics, object a_rect);
     }
 }

@@ -9,7 +9,7 @@ namespace IXRIRIO.View4
 {
     /// <summary>
     /// Edits the communication parameters of the current module's protocol; OK takes them. The
-    /// buttons open the dialogs of the protocol plug-in (connection and other device dialogs).
+    /// buttons open the dialogs of the protocol plug-in (server, connection and other device dialogs).
     /// </summary>
     public class CCommunicationOptionsDlg : CSimpleDialog
     {
@@ -21,6 +21,10 @@ namespace IXRIRIO.View4
             CSdcProtocolTable l_protocol = (CSdcProtocolTable)a_manager.database.currentMainTable.currentSdcProtocolTable;
             addTextRow("strProtocol", l_protocol.library);
             ISdcBaseGUI l_gui = a_manager.sdcBaseGUI;
+            if (!string.IsNullOrEmpty(l_gui.serverDialogName))
+            {
+                addRow(null, new Button() { Content = l_gui.serverDialogName }).Click += (s, e) => l_gui.showServerDialog(true);
+            }
             if (l_gui.hasConnectionDialog)
             {
                 addRow(null, new Button() { Content = l_gui.connectionDialogName }).Click += (s, e) => l_gui.showConnectionDialog();
