@@ -11,8 +11,9 @@ using Xunit;
 namespace IXRIRIO.Tests
 {
     /// <summary>
-    /// Device connection of the program (issue 7): a Trovis 6495 project of the manager on the SSP
-    /// stand-in. The stand-in's device memory is one per process, so these tests stay in this class.
+    /// Device connection of the program (online, cyclic read, read, write with the module's write
+    /// actions): a Trovis 6495 project of the manager on the SSP stand-in. The stand-in's device
+    /// memory is one per process, so these tests stay in this class.
     /// </summary>
     public class Part007DeviceTests
     {
