@@ -128,9 +128,7 @@ namespace IXRIRIO.Trovis5007_TV4
         public static CSimpleActionResult evaluateDifferentialPressure(IList<ITreeItem> a_items, IApplicationInfo a_applicationInfo, IList<IDelayedOperation> a_delayedOperations)
         {
             CStaticLanguage.rm.setLanguage(a_applicationInfo.language);
-            int l_index = 2;
-            CDifferentialPressureEvaluationDialogViewModel l_viewModel = new CDifferentialPressureEvaluationDialogViewModel(a_items[0].doubleValue, a_items[1].doubleValue,
-                CFillingLevelEvaluationDialogViewModel.MeasuringCellInfo.createFromData(a_items, ref l_index));
+            CDifferentialPressureEvaluationDialogViewModel l_viewModel = createDifferentialPressureEvaluation(a_items);
             if (l_viewModel.IsValid)
             {
                 showEvaluationOK(a_applicationInfo);
@@ -140,6 +138,16 @@ namespace IXRIRIO.Trovis5007_TV4
                 showMeasuringRangeError(new CDifferentialPressureEvaluationDialogView { DataContext = l_viewModel });
             }
             return true;
+        }
+
+        /// <summary>
+        /// Builds the differential pressure evaluation from its items.
+        /// </summary>
+        internal static CDifferentialPressureEvaluationDialogViewModel createDifferentialPressureEvaluation(IList<ITreeItem> a_items)
+        {
+            int l_index = 2;
+            return new CDifferentialPressureEvaluationDialogViewModel(a_items[0].doubleValue, a_items[1].doubleValue,
+                CFillingLevelEvaluationDialogViewModel.MeasuringCellInfo.createFromData(a_items, ref l_index));
         }
 
         /// <summary>

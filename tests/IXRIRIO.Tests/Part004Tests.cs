@@ -163,6 +163,18 @@ namespace IXRIRIO.Tests
         }
 
         [Fact]
+        public void DifferentialPressureEvaluationChecksTheFlowViewsStartAndEndAgainstTheInstalledCell()
+        {
+            CTrovisDatabase l_db = load5007();
+
+            // 0 to 800 mbar on the installed 1000 mbar cell, whose end value is adjustable from 100 to 1000 mbar
+            Assert.True(CTrovis5007Functions.createDifferentialPressureEvaluation(itemsOf(l_db, "evaluateDifferentialPressure")).IsValid);
+
+            l_db.getParameter("flowDp100").doubleValue = 50;
+            Assert.False(CTrovis5007Functions.createDifferentialPressureEvaluation(itemsOf(l_db, "evaluateDifferentialPressure")).IsValid);
+        }
+
+        [Fact]
         public void TankDataChecksTheStartAgainstTheUpperLimitAndTheEndAgainstTheSpan()
         {
             // water in an upright flat-ended tank, plus tap 1 m below the bottom: 98.07 mbar at

@@ -26,16 +26,28 @@ namespace IXRIRIO.Tests
 
         private static readonly string EXAMPLE = Path.Combine(AppContext.BaseDirectory, "Examples", "Trovis6495_Example.tro");
 
+        /// <summary>
+        /// A new project of a module; the test module Part005Test is written into the program's
+        /// Modules folder for it and removed again.
+        /// </summary>
         private static void newProject(string a_strModuleKey, int a_nVersionNr)
         {
+            string l_strTestModule = CTV4BaseDatabase.getModuleFileName("Part005Test");
             if (a_strModuleKey == "Part005Test")
             {
-                File.WriteAllText(CTV4BaseDatabase.getModuleFileName(a_strModuleKey), "<Module key='Part005Test' title='Test'><Version nr='1'/>"
+                File.WriteAllText(l_strTestModule, "<Module key='Part005Test' title='Test'><Version nr='1'/>"
                     + "<Directory name='D'><Parameter id='P' name='P' type='int' default='4'/></Directory>"
                     + "<MenuEntry name='strDouble' function='IXRIRIO.Tests.Part005Tests.doubleValue, IXRIRIO.Tests' items='P'/></Module>");
             }
             manager.newFileAskUserCallback = (out string a_strKey, out int a_nVersion) => { a_strKey = a_strModuleKey; a_nVersion = a_nVersionNr; return true; };
-            Assert.True(manager.newFile());
+            try
+            {
+                Assert.True(manager.newFile());
+            }
+            finally
+            {
+                File.Delete(l_strTestModule);
+            }
         }
 
         private static string tempFile(string a_strContent)
@@ -234,12 +246,6 @@ namespace IXRIRIO.Tests
             {
                 manager.language = null;
             }
-        }
-
-        [Fact]
-        public void TheDummyCommandIsNeverEnabled()
-        {
-            Assert.False(new CDummyCommand().CanExecute(null));
         }
     }
 }

@@ -1,6 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Xml;
+using IXRIRIO.BaseInterfacesAndTypes;
+using IXRIRIO.CoreSCS;
+using IXRIRIO.GenericSCM2;
 using IXRIRIO.KTCommonClasses;
 using IXRIRIO.KTSPPSCM2;
 using Xunit;
@@ -134,6 +140,35 @@ namespace IXRIRIO.Tests
             Assert.False(l_scm.isDeviceConnected());
             Assert.False(l_scm.m_bConnected);
             Assert.Equal(!a_bConnected, l_scm.m_bResetRegler);
+        }
+
+        [Fact]
+        public void ReadJob_Of5578_TakesTheImageFromTheWindowAt50000()
+        {
+            // parameter 101 of the SPP database: a 16-bit value at image position 22
+            write("2", 22, "4660");
+            CCoreSCS.provider = new CWindowsCoreSCSProvider();
+            CKTSPPSCM2 l_scm = (CKTSPPSCM2)CCoreSCS.createScm("IXRIRIO.KTSPPSCM2.CKTSPPSCM2, KTSPPSCM2");
+            // the state that setCommunicationParameter (Topic 5578_2_250), XMLOpenDB and
+            // connectToDevice set; they name WPF types
+            l_scm.m_aDatentraegerabbild = new byte[5250];
+            XmlDocument l_database = new XmlDocument();
+            l_database.Load(Path.Combine(AppContext.BaseDirectory, "KTSPPDatabase.xml"));
+            typeof(CXMLDBase).GetField("m_xmlDocument", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(l_scm.m_xmlDBase, l_database);
+            l_scm.m_xmlDBase.m_strTopic = TOPIC;
+            l_scm.m_xmlDBase.XMLGetTable(out l_scm.m_xmlDBase.m_strTable);
+            l_scm.m_bConnected = CKTCommPInvoke.KTCommPIConnectToDevice() == 0;
+            // more than two parameters: the job reads the whole image first
+            List<CReadWriteParameter> l_parameters = new List<CReadWriteParameter> { new CReadWriteParameter { id = "100" }, new CReadWriteParameter { id = "101" }, new CReadWriteParameter { id = "102" } };
+
+            ((ISCM)l_scm).readParametersFromDeviceAsync("read", l_parameters, null);
+            for (int i = 0; i < 1000 && l_parameters.Exists(p => p.timeStamp == 0); i++)
+            {
+                Thread.Sleep(10);
+            }
+
+            Assert.Equal(RWParameterErrorEnum.kOK, l_parameters[1].errorEnum);
+            Assert.Equal("4660", l_parameters[1].data);
         }
 
         /// <summary>

@@ -14,27 +14,9 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
         public CDifferentialPressureEvaluationDialogViewModel(double a_minDifferentialPressure, double a_maxDifferentialPressure,
             CFillingLevelEvaluationDialogViewModel.MeasuringCellInfo a_measuringCell)
         {
-            MinDifferentialPressure = a_minDifferentialPressure;
-            MaxDifferentialPressure = a_maxDifferentialPressure;
-            MeasuringCell = a_measuringCell;
             IsMinDpValid = CMeasuringRangeAlert.isMinDpValid(a_minDifferentialPressure, a_measuringCell.UpperLimit);
             IsMaxDpValid = CMeasuringRangeAlert.isMaxDpValid(a_maxDifferentialPressure, a_measuringCell.LowerLimit, a_measuringCell.UpperLimit);
         }
-
-        /// <summary>
-        /// Start value in mbar.
-        /// </summary>
-        public double MinDifferentialPressure { get; }
-
-        /// <summary>
-        /// End value in mbar.
-        /// </summary>
-        public double MaxDifferentialPressure { get; }
-
-        /// <summary>
-        /// The installed measuring cell.
-        /// </summary>
-        public CFillingLevelEvaluationDialogViewModel.MeasuringCellInfo MeasuringCell { get; }
 
         /// <summary>
         /// Whether the start value fits the cell.

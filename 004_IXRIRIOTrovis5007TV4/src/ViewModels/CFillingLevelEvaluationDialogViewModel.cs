@@ -20,7 +20,6 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
         /// </summary>
         public CFillingLevelEvaluationDialogViewModel(CContainer a_container, CContainerSystem a_containerSystem, IEnumerable<CMedium> a_media, MeasuringCellInfo a_measuringCell)
         {
-            MeasuringCell = a_measuringCell;
             TankData = new List<CTankDataViewModel>();
             foreach (CMedium l_medium in a_media)
             {
@@ -29,11 +28,6 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
                 TankData.Add(l_row);
             }
         }
-
-        /// <summary>
-        /// The installed measuring cell.
-        /// </summary>
-        public MeasuringCellInfo MeasuringCell { get; }
 
         /// <summary>
         /// One row per medium.
