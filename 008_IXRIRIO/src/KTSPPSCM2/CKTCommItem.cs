@@ -282,9 +282,8 @@ namespace IXRIRIO.KTSPPSCM2
                             m_type = DataType.ErrMsgCodeFrom2Reg;
                             uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
                             // The error code uses two registers, one at the main position and one
-                            // at the position after the comma. The shift from the main position is
-                            // also applied to the second one.
-                            uint uiPOS1 = (uint)(((long)((nSecondPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            // at the position after the comma. Each position takes its own shift.
+                            uint uiPOS1 = (uint)(((long)((nSecondPos + numOdSet) - nSecondPos % SPM_FACTOR) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             m_registers.Add(uiPOS1);
                             // Both registers keep every bit except bit nSub.
@@ -417,15 +416,16 @@ namespace IXRIRIO.KTSPPSCM2
                                 }
                                 else
                                 {
-                                    // For an odd length the last register is half used. Which half
-                                    // is kept depends on the start byte.
+                                    // For an odd length the last register is half used from a low
+                                    // byte start, which keeps the high byte, and fully used from a
+                                    // high byte start.
                                     if (m_bLowByte)
                                     {
                                         m_masks.Add(65280);
                                     }
                                     else
                                     {
-                                        m_masks.Add(255);
+                                        m_masks.Add(0);
                                     }
                                     m_bMustReadBeforeWrite = true;
                                 }
@@ -491,7 +491,7 @@ namespace IXRIRIO.KTSPPSCM2
                                     }
                                     else
                                     {
-                                        m_masks.Add(255);
+                                        m_masks.Add(0);
                                     }
                                     m_bMustReadBeforeWrite = true;
                                 }
@@ -736,22 +736,19 @@ namespace IXRIRIO.KTSPPSCM2
                     {
                         m_type = DataType.ErrMsgCodeFrom2Reg;
                         uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
-                        // The error-code item gets four registers: main+1, second+1, main and
-                        // second. After sorting, GetValue_Internal_Old reads the pairs as indices
-                        // 0/2 and 1/3.
-                        m_registers.Add(uiPOS + 1);
-                        m_masks.Add(0xff00);
-                        m_masks.Add(0xff00);
-                        m_bMustReadBeforeWrite = true;
+                        // The error-code item gets four registers in address order, the order in
+                        // which GetValue_Internal_Old reads them after sorting: main, main+1,
+                        // second and second+1. Bits 0 to 7 sit in main and second, bits 8 to 15 in
+                        // the registers after them; each register keeps every bit but the item's.
                         uint uiPOS1 = (uint)((numPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
-                        m_registers.Add(uiPOS1 + 1);
-                        m_masks.Add(0xff00);
-                        m_masks.Add(0xff00);
-                        m_bMustReadBeforeWrite = true;
                         m_registers.Add(uiPOS);
+                        m_masks.Add((ushort)(~((1 << nSub) & 0xff)));
+                        m_registers.Add(uiPOS + 1);
+                        m_masks.Add((ushort)(~((1 << nSub) >> 8)));
                         m_registers.Add(uiPOS1);
-                        m_masks.Add((ushort)(~(1 << nSub)));
-                        m_masks.Add((ushort)(~(1 << nSub)));
+                        m_masks.Add((ushort)(~((1 << nSub) & 0xff)));
+                        m_registers.Add(uiPOS1 + 1);
+                        m_masks.Add((ushort)(~((1 << nSub) >> 8)));
                         m_bMustReadBeforeWrite = true;
                         break;
                     }
@@ -1016,7 +1013,7 @@ namespace IXRIRIO.KTSPPSCM2
                 if (m_version < 0xb9)
                 {
                     block.nStart = (int)m_registers[0];
-                    block.nEnd = block.nStart + m_registers.Count - 1;
+                    block.nEnd = (int)m_registers[m_registers.Count - 1];
                 }
                 else
                 {
@@ -1701,8 +1698,8 @@ namespace IXRIRIO.KTSPPSCM2
                                 }
 
                                 // Online items with a numeric ID outside 2000 to 2086 write only
-                                // their own registers one at a time. The rest write the whole
-                                // block, and only the last write's result is kept.
+                                // their own registers one at a time, and the first failure is
+                                // kept. The rest write the whole block.
                                 if (Int32.TryParse(m_strID, out nComSkip)
                                     && (nComSkip < 2000 || nComSkip > 2086)
                                     && m_bOnline)
@@ -1713,10 +1710,12 @@ namespace IXRIRIO.KTSPPSCM2
                                         ushort[] writeData = new ushort[1];
                                         int dataStart = (int)((uint)rspb - block.nStart);
                                         writeData[0] = block.data[dataStart];
-                                        nRet = CKTCommPInvoke.KTCommPIWriteHRBlock(
+                                        int nRegisterRet = CKTCommPInvoke.KTCommPIWriteHRBlock(
                                             rspb,
                                             1,
                                             writeData);
+                                        if (nRet == 1)
+                                            nRet = nRegisterRet;
                                     }
                                 }
                                 else
@@ -1747,7 +1746,7 @@ namespace IXRIRIO.KTSPPSCM2
                         else if (InEEPROM() | m_type == DataType.Int16IntelMDBReg | m_type == DataType.Int16IntelMDBSollIst)
                         {
                             // Older firmware and Modbus-register items write each register alone;
-                            // the last result wins.
+                            // the first failure ends the loop.
                             for (int i = 0; i < m_registers.Count; i++)
                             {
                                 ushort[] writeData = new ushort[1];
@@ -1769,6 +1768,7 @@ namespace IXRIRIO.KTSPPSCM2
                                 {
                                     m_Logger.Log("CKTCommItem : WriteData item :" + m_strID + "error : " + nRet.ToString(), 10);
                                     m_Logger.Log("CKTCommItem : WriteData item :" + m_strID + "error : " + nRet.ToString(), 10);
+                                    break;
                                 }
                             }
                         }
@@ -3025,11 +3025,12 @@ namespace IXRIRIO.KTSPPSCM2
                         {
                             usNewValues[i] = 0xffff;
                         }
-                        // aValues is still empty here, so any non-empty value throws on the first
-                        // assignment.
-                        for (int i = 0; i < (m_strValue.Length / 2); i++)
+                        // Four digits a register, as GetValue shows them: hex, decimal for item
+                        // 200. Each register goes into aValues low byte first.
+                        aValues = new byte[m_registers.Count * 2];
+                        for (int i = 0; i < (m_strValue.Length / 4); i++)
                         {
-                            aValues[i] = Convert.ToByte(m_strValue.Substring(i * 2, 2), 16);
+                            Array.Copy(BitConverter.GetBytes(Convert.ToUInt16(m_strValue.Substring(i * 4, 4), (m_strID == "200") ? 10 : 16)), 0, aValues, i * 2, 2);
                         }
                         if (!m_bLowByte)
                         {
