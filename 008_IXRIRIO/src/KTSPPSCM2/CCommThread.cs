@@ -93,7 +93,7 @@ namespace IXRIRIO.KTSPPSCM2
                 // to finish.
                 this.m_StopEvent.Set();
                 m_ktsppscm!.m_Logger.Log("CCommThread::stop 1", 10);
-                while (this.m_Ithread.ThreadState == System.Threading.ThreadState.Running)
+                while (this.m_Ithread.IsAlive)
                 {
                     Thread.Sleep(10);
                 }
@@ -144,9 +144,12 @@ namespace IXRIRIO.KTSPPSCM2
             int result = 0;
             // Cleared on entry so that a restart after stop runs the loop again.
             this.m_bStop = false;
-            foreach (KeyValuePair<string, CKTCommItem> elem in m_KTCommItems)
+            lock (m_listLock)
             {
-                elem.Value.ResetTimeStamps();
+                foreach (KeyValuePair<string, CKTCommItem> elem in m_KTCommItems)
+                {
+                    elem.Value.ResetTimeStamps();
+                }
             }
 
             m_ktsppscm!.m_Logger.Log("CCyclicThread::threadMain count=" + m_KTCommItems.Count + " stop :" + m_bStop, 10);

@@ -144,8 +144,8 @@ namespace IXRIRIO.KTSPPSCM2
 
 		/// <summary>
 		/// Reads the first cached item's EEPROM start register, unlocks access, then writes the
-		/// same value back. Only the first entry in the dictionary is used. With no cached items,
-		/// register 4000 is used instead.
+		/// same value back if the read succeeded. Only the first entry in the dictionary is used.
+		/// With no cached items, register 4000 is used instead.
 		/// </summary>
 		public void WriteItemWithCheckSum()
 		{
@@ -167,7 +167,8 @@ namespace IXRIRIO.KTSPPSCM2
 				WriteAccessPermission();
 
 				// write anlage
-				CKTCommPInvoke.KTCommPIWriteHRBlock(nEepStart, 1, sValue);
+				if (nRes == 0)
+					CKTCommPInvoke.KTCommPIWriteHRBlock(nEepStart, 1, sValue);
 
 				bFound = true;
 				break;
@@ -183,7 +184,8 @@ namespace IXRIRIO.KTSPPSCM2
 				WriteAccessPermission();
 
 				// write anlage
-				CKTCommPInvoke.KTCommPIWriteHRBlock(4000, 1, sValue);
+				if (nRes == 0)
+					CKTCommPInvoke.KTCommPIWriteHRBlock(4000, 1, sValue);
 			}
 		}
 		/// <summary>
@@ -562,9 +564,9 @@ namespace IXRIRIO.KTSPPSCM2
 					m_ktsppscm.m_Logger.Log("CWriteThread::: write Data loop current item : " + item.Value.m_strID + "  befor loop end ", (int)CLogger.KMessageAboveLevel.LevelDebug);
 				}
 
-				// After an error or a stop, every remaining item gets a status. Items written
-				// without error report OK only if the closing step succeeded (nRC == 0).
-				if ((nRes != (int)CWriteThread.Eresult.kOK) || m_bStop)
+				// After an error, a stop or a failed closing step, every item gets a status. Items
+				// written without error report OK only if the closing step ran and succeeded.
+				if ((nRes != (int)CWriteThread.Eresult.kOK) || m_bStop || (nRC != 0))
 				{
 					foreach (KeyValuePair<string, CKTCommItem> item in m_KTCommItems)
 					{
@@ -573,7 +575,7 @@ namespace IXRIRIO.KTSPPSCM2
 						{
 							if (item.Value.m_bWritten && item.Value.m_nWriteError == (int)CWriteThread.Eresult.kOK)
 							{
-								rwItem.errorEnum = (nRC == 0) ? RWParameterErrorEnum.IsOK : RWParameterErrorEnum.WriteFailed;
+								rwItem.errorEnum = (nRC == 0 && nWritten == nToWrite) ? RWParameterErrorEnum.IsOK : RWParameterErrorEnum.WriteFailed;
 								rwItem.errorText = null;
 								rwItem.timeStamp = CPerformanceCounter.getAbsoluteMS();
 							}
