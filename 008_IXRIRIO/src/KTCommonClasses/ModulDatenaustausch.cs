@@ -29,7 +29,7 @@ namespace IXRIRIO.KTCommonClasses
             static string strFilePath = Path.Combine(strPath, "KaltstartAbbild.bin");
             /// <summary>
             /// Creates the folder if needed, and FileMode.Create replaces any earlier file. Returns
-            /// false only when a SerializationException reaches this method.
+            /// false when the image cannot be written into the opened file.
             /// </summary>
             public static bool Speichern(byte[] Abbild)
             {
@@ -101,7 +101,7 @@ namespace IXRIRIO.KTCommonClasses
     {
         /// <summary>
         /// Writes obj as binary XML through a DataContractSerializer keyed on obj.GetType(). Any
-        /// exception is swallowed and the method just returns.
+        /// failure is thrown as a SerializationException.
         /// </summary>
         public void Serialize(Stream serializationStream, Object obj)
         {
@@ -112,16 +112,16 @@ namespace IXRIRIO.KTCommonClasses
                 using XmlDictionaryWriter writer = XmlDictionaryWriter.CreateBinaryWriter(serializationStream);
                 DatenstromSerialisierer.WriteObject(writer, obj);
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                return;
+                throw new SerializationException(e.Message, e);
             }
 
         }
 
         /// <summary>
         /// Rewinds to position 0, so the stream must be seekable and is always read from its start.
-        /// Any failure returns null, and a (byte[]) cast of that result is then null too.
+        /// Any failure is thrown as a SerializationException.
         /// </summary>
         public object Deserialize(Stream serializationStream, Type t)
         {
@@ -136,9 +136,9 @@ namespace IXRIRIO.KTCommonClasses
                 }
                 return obj;
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                return null;
+                throw new SerializationException(e.Message, e);
             }
         }
 

@@ -77,7 +77,7 @@ namespace IXRIRIO.KTSPPSCM2
 				// a doubled backslash. Windows tolerates that.
 				string strFull = $"{m_strPath}\\\\{m_strDataBase}";
 				Trace.WriteLine(String.Format("Open DBase >> {0}\n", strFull));
-				XmlReader xmlReader = XmlReader.Create(strFull);
+				using XmlReader xmlReader = XmlReader.Create(strFull);
 				XmlDocument xmlDocument = new XmlDocument();
 				xmlDocument.Load(xmlReader);
 				m_xmlDocument = xmlDocument;
@@ -201,8 +201,8 @@ namespace IXRIRIO.KTSPPSCM2
 		}
 
 		/// <summary>
-		/// Also stores strTopic as the current topic, even when no document is loaded. A topic not
-		/// present in the XML makes xmlNodeTopic null and the child lookup throws.
+		/// Also stores strTopic as the current topic, even when no document is loaded. It returns
+		/// false when no document is loaded or the topic is not present in the XML.
 		/// </summary>
 		public bool XMLGetGeraetVersion(string strTopic, ref int nVersion)
 		{
@@ -214,17 +214,17 @@ namespace IXRIRIO.KTSPPSCM2
 			string strXpath = string.Format("descendant::Geraeteliste[Topic = \"{0}\"]", strTopic);
 			XmlNode xmlNodeTopic = m_xmlDocument.SelectSingleNode(strXpath);
 			string s = "child::VonVersion";
-			XmlNode indexNode = xmlNodeTopic.SelectSingleNode(s);
+			XmlNode indexNode = xmlNodeTopic?.SelectSingleNode(s);
 			if (indexNode != null)
 			{
 				string strSeperator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 				string strVersion = indexNode.InnerText;
-				// With a comma decimal culture, "2.5" becomes "2,5", which InvariantCulture
-				// parsing then rejects. The cast truncates, so 2.5 becomes 2.
+				// The dot of the file becomes the culture's decimal separator, so "2.5" reads as 2.5
+				// under a comma decimal culture too. The cast truncates, so 2.5 becomes 2.
 				strVersion = strVersion.Replace(".", strSeperator);
-				nVersion = (int)(long)(Convert.ToDouble(strVersion, CultureInfo.InvariantCulture) * 1.0);
+				nVersion = (int)(long)(Convert.ToDouble(strVersion, CultureInfo.CurrentCulture) * 1.0);
 			}
-			return true;
+			return xmlNodeTopic != null;
 		}
 	}
 }
