@@ -147,7 +147,7 @@ namespace IXRIRIO.Tests
             // installed cell 1000 mbar, end value adjustable from 100 to 1000 mbar
             CFillingLevelEvaluationDialogViewModel l_evaluation = CTrovis5007Functions.createFillingLevelEvaluation(itemsOf(l_db, "evaluateFillingLevel"));
             Assert.Equal("Oxygen", l_evaluation.TankData[0].Identifier);
-            Assert.Equal(613, l_evaluation.TankData[0].MaxDifferentialPressure);
+            Assert.Equal(612.99, l_evaluation.TankData[0].MaxDifferentialPressure);
             Assert.Equal(new[] { true, true, true, true, true, true, true, false }, l_evaluation.TankData.Select(row => row.IsValid));
             Assert.False(l_evaluation.IsValid);
 
@@ -191,7 +191,7 @@ namespace IXRIRIO.Tests
             Assert.True(l_water.IsMinDP100Valid);
             Assert.False(l_water.IsMaxDP100Valid);
             Assert.False(l_row.IsValid);
-            Assert.Equal(588, l_row.MaxDifferentialPressure);
+            Assert.Equal(588.4, l_row.MaxDifferentialPressure);
 
             // a start value below the lower limit still counts as valid
             l_row.ValidateMeasuringRange(new CFillingLevelEvaluationDialogViewModel.MeasuringCellInfo(600, 100, 600));

@@ -105,8 +105,8 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
             m_container = a_container;
             m_containerSystem = a_containerSystem;
             m_medium.init(a_container, a_containerSystem);
-            // Pressures are rounded to two decimals here, but ValidateMeasuringRange rounds them
-            // to whole numbers, e.g. 12.346 shows as 12.35 at first and as 12 after validation.
+            // Pressures are rounded to two decimals, here and in ValidateMeasuringRange, e.g.
+            // 12.346 shows as 12.35.
             MinDifferentialPressure = Math.Round(m_medium.minDifferentialPressure, 2);
             MaxDifferentialPressure = Math.Round(m_medium.maxDifferentialPressure, 2);
         }
@@ -125,8 +125,8 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
             // both ends are inclusive.
             m_medium.IsMaxDP100Valid = a_measuringCellInfo.LowerLimit <= m_medium.maxDifferentialPressure && a_measuringCellInfo.UpperLimit >= m_medium.maxDifferentialPressure;
 
-            MinDifferentialPressure = Math.Round(m_medium.minDifferentialPressure);
-            MaxDifferentialPressure = Math.Round(m_medium.maxDifferentialPressure);
+            MinDifferentialPressure = Math.Round(m_medium.minDifferentialPressure, 2);
+            MaxDifferentialPressure = Math.Round(m_medium.maxDifferentialPressure, 2);
 
             // IsValid and WarningText are independent; this method never writes WarningText.
             IsValid = m_medium.IsMinDP100Valid && m_medium.IsMaxDP100Valid;
