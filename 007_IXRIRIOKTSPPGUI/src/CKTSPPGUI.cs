@@ -201,6 +201,7 @@ namespace IXRIRIO.KTSPPGUI
             } catch (Exception ex)
             {
                 m_Logger.Log("setCommunicationParameters " + ex.Message + " :\n" + ex.StackTrace + " :\n" + ex.ToString()+ " :\n" + ex.TargetSite);
+                throw;
             }
             m_Logger.Log("IXRIRIO_TV4.KTSPPGUI::CKTSPPGUI:setCommunicationParameters leaving");
     }
@@ -364,11 +365,13 @@ namespace IXRIRIO.KTSPPGUI
             saveIntParam("SdcBaseGUI", "ServerPort", nPort);
             saveIntParam("SdcBaseGUI", "ServerCombo", (int)eConnectionMethod);
 
-            // The old connection is disconnected and dropped, but it is not disposed here.
+            // The old connection is disconnected, disposed and dropped.
             if (m_remoteClientConnection != null)
             {
                 if (m_remoteClientConnection.isServerConnected)
                     m_remoteClientConnection.disconnectFromServer();
+                if (m_remoteClientConnection is IDisposable)
+                    ((IDisposable)m_remoteClientConnection).Dispose();
                 m_remoteClientConnection = null;
             }
 
@@ -456,7 +459,9 @@ namespace IXRIRIO.KTSPPGUI
                                 catch (Exception)
                                 {
                                     // The start failure is replaced with a localized message, and
-                                    // the original exception is discarded.
+                                    // the original exception is discarded. The mutex handle is
+                                    // closed first, so a later attempt can start the server.
+                                    mtxServerRunning.Close();
                                     throw new Exception(m_rm.getString("strServerStartError"));
                                 }
 
