@@ -82,7 +82,7 @@ namespace IXRIRIO.View4.Commands {
                 if (m_nHelpUriString < 2) {
                     strHelpFile = Path.Combine(strPath, strHelpFile);
                 }
-                Process p = new Process();
+                using Process p = new Process();
                 ProcessStartInfo pInfo = new ProcessStartInfo(strHelpFile);
                 // Shell execute is needed so the file or link opens in its associated program, not
                 // as an executable.
