@@ -455,11 +455,11 @@ namespace IXRIRIO.Trovis6495_TV4
                     communication.writeAsyncResultEvent += new WriteResultEventHandler(communication_writeAsyncResultEvent);
                     communication.errorResultEvent += new ErrorEventHandler(communication_errorResultEvent);
                     communication.writeAsync(strScript, strArgument);
-                    // The result of the write is never looked at, so a failed write still returns
-                    // true here.
+                    // A failed write sets the result false through the error handler.
                     m_commEvent.WaitOne();
                     communication.errorResultEvent -= new ErrorEventHandler(communication_errorResultEvent);
                     communication.writeAsyncResultEvent -= new WriteResultEventHandler(communication_writeAsyncResultEvent);
+                    return m_bCommResult;
                 }
             }
             finally
