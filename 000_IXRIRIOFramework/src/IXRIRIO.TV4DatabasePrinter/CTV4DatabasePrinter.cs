@@ -108,7 +108,7 @@ namespace IXRIRIO.TV4DatabasePrinter
                 l_table.Columns[0].Width = new GridLength(20);
                 foreach (CTV4Parameter l_parameter in a_directory.parameters)
                 {
-                    System.Windows.Media.ImageSource l_image = a_imgProvider.getImage(l_parameter);
+                    ImageSource l_image = a_imgProvider.getImage(l_parameter);
                     addRow(l_table, l_image == null ? null : new Image() { Source = l_image, Width = 12, Height = 12 }, l_parameter.name, l_parameter.Value);
                 }
             }
