@@ -627,7 +627,7 @@ namespace IXRIRIO.TrovisView4Logic
         }
 
         /// <summary>
-        /// raise
+        /// Raises an event of the manager on the calling thread.
         /// </summary>
         private void raise(EventHandler a_event)
         {

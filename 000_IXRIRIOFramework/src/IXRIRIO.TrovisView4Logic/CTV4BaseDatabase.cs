@@ -241,7 +241,7 @@ namespace IXRIRIO.TrovisView4Logic
         }
 
         /// <summary>
-        /// runAction
+        /// Runs one action with a_firstItems before its own items; returns whether it accepted.
         /// </summary>
         private bool runAction(CTV4Action a_action, IList<ITreeItem> a_firstItems)
         {

@@ -151,7 +151,7 @@ namespace IXRIRIO.TrovisView4Logic
         }
 
         /// <summary>
-        /// notify
+        /// Raises PropertyChanged for the named property.
         /// </summary>
         private void notify(string a_strProperty)
         {
