@@ -2,10 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using IXRIRIO.Common;
-
-
-
-
 using IXRIRIO.CommonWPFControls;
 
 namespace IXRIRIO.TrovisE71Functions
