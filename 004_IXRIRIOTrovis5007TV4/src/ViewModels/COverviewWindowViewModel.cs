@@ -105,7 +105,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
 
             // The first parameter selects the layout: 0 gives the standard tank view and 1 gives
             // the basic flow view; any other value throws.
-            int l_viewType = (int)a_parameters[l_index].intValue;
+            int l_viewType = a_parameters[l_index].intValue;
             l_index++;
 
             OptionBargraphText = a_parameters[l_index].Value + ":";
@@ -330,7 +330,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
 
             // The window must be a COverviewWindowView that can be cast to the invoke wrapper,
             // otherwise the cast throws.
-            m_communication.invokeObject = (IInvokeObject)(CWPFInvokeWrapper)l_window;
+            m_communication.invokeObject = (CWPFInvokeWrapper)l_window;
             m_communication.readAsyncResultEvent += Communication_readAsyncResultEvent;
             m_communication.errorResultEvent += Communication_errorResultEvent;
             // The handlers are attached before the read starts so the reply cannot be missed.
