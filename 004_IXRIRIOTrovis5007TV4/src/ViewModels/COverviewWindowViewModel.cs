@@ -169,7 +169,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
                     l_container.init();
                     // The characteristic is initialised after the container because it depends on
                     // the initialised container.
-                    l_characteristic.init(l_container, 1000);
+                    l_characteristic.init(l_container, CTrovis5007Constants.CHARACTERISTIC_FULL_SCALE);
 
                     l_drawing.type = l_container.type;
                     l_drawing.bottom = l_container.bottomShape;
@@ -222,7 +222,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
                     ContainerDrawing = l_drawing.createTankDrawing();
 
                     // Get Medium Data
-                    for (int i = 0; i < 8; i++)
+                    for (int i = 0; i < CTrovis5007Constants.MEDIA_COUNT; i++)
                     {
                         CMedium l_medium = CMediaFactory.createMediumFromData(a_parameters, ref l_index, EMediumFlags.NONE);
                         MediumData.Add(l_medium);
