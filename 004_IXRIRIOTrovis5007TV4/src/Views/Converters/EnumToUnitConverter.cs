@@ -11,9 +11,8 @@ namespace IXRIRIO.Trovis5007_TV4.Views.Converters
         {
             // Only EMediumUnit values are mapped to a unit symbol through the shared UNITS table;
             // anything else passes through unchanged.
-            if (a_value is EMediumUnit mediumUnitInt)
+            if (a_value is EMediumUnit mediumUnit)
             {
-                var mediumUnit = mediumUnitInt;
                 return CTrovis5007Constants.UNITS[(int)mediumUnit];
             }
 
