@@ -94,7 +94,7 @@ namespace IXRIRIO.Trovis5007_TV4.UserDatabase.ViewModels
         /// Replaces this entry with the instrument's current medium and selects the new entry only
         /// if the service reports the replacement succeeded.
         /// </summary>
-        private void getFromTrovisViewCommandAction(IUserDatabaseService a_userDatabaseService, IUserDatabaseMediaInfoTrovisViewService a_userDatabaseTanksInfoTrovisViewService,
+        private void getFromTrovisViewCommandAction(IUserDatabaseService a_userDatabaseService, IUserDatabaseMediaInfoTrovisViewService a_userDatabaseMediaInfoTrovisViewService,
                                                     IViewModelSelection a_viewModelSelection)
         {
             CUserDatabaseMediumInfo currentTrovisViewMedia = this.m_userDatabaseMediaInfoTrovisViewService.GetCurrentMediumInfo();
