@@ -36,7 +36,7 @@ namespace IXRIRIO.Trovis5007_TV4.UserDatabase.ViewModels
         /// raised again when the unit or the language changes.
         /// </summary>
         public string OperationPressureColumnHeader
-            => $"{CMediaResources.languageStrings[$"{nameof(this.OperationPressureColumnHeader)}"]} ({this.m_userDatabaseMediaInfoTrovisViewService.OperatingPressureUnit})";
+            => $"{CMediaResources.languageStrings[nameof(this.OperationPressureColumnHeader)]} ({this.m_userDatabaseMediaInfoTrovisViewService.OperatingPressureUnit})";
 
         public ICollectionView UserDatabaseMediumInfoView { get; }
 
