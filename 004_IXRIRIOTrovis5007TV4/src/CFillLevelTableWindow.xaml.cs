@@ -144,8 +144,7 @@ namespace IXRIRIO.Trovis5007_TV4
             // The nominal capacity is computed in cubic meters first and only then converted to
             // the medium's unit, using the medium's reference end value.
             double nominalCubicMeters = m_medium.getCapacityNominalForVolume(a_fVolume);
-            double capacity = m_medium.convertFromCubicMetersToUnit(nominalCubicMeters, m_medium.unit, m_medium.referenceEndValue);
-            rowContent.fillingCapacity = capacity;
+            rowContent.fillingCapacity = m_medium.convertFromCubicMetersToUnit(nominalCubicMeters, m_medium.unit, m_medium.referenceEndValue);
 
             rowContent.dp100 = m_containerSystem.calculateDifferentialPressure(a_fHeight, m_container, m_medium);
 
