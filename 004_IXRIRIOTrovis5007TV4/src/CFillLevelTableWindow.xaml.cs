@@ -120,7 +120,7 @@ namespace IXRIRIO.Trovis5007_TV4
             // Indexes UNITS by the medium unit's enum value, so the array order must match the
             // enum order or the header shows the wrong unit.
             m_ctrlDataTableFillingCapacityGridViewColumnHeader.Content =
-                CMediaResources.languageStrings.get_LanguageString("strDataTableFillingCapacityGridViewColumnHeader") +
+                CMediaResources.languageStrings["strDataTableFillingCapacityGridViewColumnHeader"] +
                 " [" + UNITS[(int)m_medium.unit] + "]";
 
             loadVolumeFromHeight();
@@ -174,8 +174,8 @@ namespace IXRIRIO.Trovis5007_TV4
         {
             SaveFileDialog saveFileDialog = new SaveFileDialog();
             saveFileDialog.DefaultExt = ".txt";
-            saveFileDialog.FileName = CMediaResources.languageStrings.get_LanguageString("strFillLevelTableFile");
-            saveFileDialog.Filter = CMediaResources.languageStrings.get_LanguageString("strFillLevelTableFilters");
+            saveFileDialog.FileName = CMediaResources.languageStrings["strFillLevelTableFile"];
+            saveFileDialog.Filter = CMediaResources.languageStrings["strFillLevelTableFilters"];
 
             if (saveFileDialog.ShowDialog().GetValueOrDefault())
             {
@@ -187,19 +187,19 @@ namespace IXRIRIO.Trovis5007_TV4
                     // "%" instead.
                     if (m_bGridPointView)
                     {
-                        line = CMediaResources.languageStrings.get_LanguageString("m_ctrlDataTableIDGridViewColumnHeader.Content.Text");
+                        line = CMediaResources.languageStrings["m_ctrlDataTableIDGridViewColumnHeader.Content.Text"];
                     }
                     else
                     {
                         line = "%";
                     }
-                    line += ";" + CMediaResources.languageStrings.get_LanguageString("m_ctrlDataTableHeightGridViewColumnHeader.Content.Text");
-                    line += ";" + CMediaResources.languageStrings.get_LanguageString("m_ctrlDataTableCapacityGridViewColumnHeader.Content.Text");
+                    line += ";" + CMediaResources.languageStrings["m_ctrlDataTableHeightGridViewColumnHeader.Content.Text"];
+                    line += ";" + CMediaResources.languageStrings["m_ctrlDataTableCapacityGridViewColumnHeader.Content.Text"];
                     // Here the unit is written as the enum name, unlike the on-screen header,
                     // which takes the symbol from UNITS.
-                    line += ";" + CMediaResources.languageStrings.get_LanguageString("strDataTableFillingCapacityGridViewColumnHeader") + " [" + m_medium.unit.ToString() + "]";
-                    line += ";" + CMediaResources.languageStrings.get_LanguageString("m_ctrlDataTableDP100GridViewColumnHeader.Content.Text");
-                    line += ";" + CMediaResources.languageStrings.get_LanguageString("m_ctrlDataTableCurrentGridViewColumnHeader.Content.Text");
+                    line += ";" + CMediaResources.languageStrings["strDataTableFillingCapacityGridViewColumnHeader"] + " [" + m_medium.unit.ToString() + "]";
+                    line += ";" + CMediaResources.languageStrings["m_ctrlDataTableDP100GridViewColumnHeader.Content.Text"];
+                    line += ";" + CMediaResources.languageStrings["m_ctrlDataTableCurrentGridViewColumnHeader.Content.Text"];
                     writer.WriteLine(line);
 
                     foreach (CFillLevelDataRow rowContent in fillLevelDataList)
@@ -224,7 +224,7 @@ namespace IXRIRIO.Trovis5007_TV4
         /// </summary>
         private void m_ctrlVolumeFromHeight_Click(object sender, RoutedEventArgs e)
         {
-            m_ctrlDataTableIDGridViewColumnHeader.Content = CMediaResources.languageStrings.get_LanguageString("m_ctrlDataTableIDGridViewColumnHeader.Content.Text");
+            m_ctrlDataTableIDGridViewColumnHeader.Content = CMediaResources.languageStrings["m_ctrlDataTableIDGridViewColumnHeader.Content.Text"];
             loadVolumeFromHeight();
         }
 

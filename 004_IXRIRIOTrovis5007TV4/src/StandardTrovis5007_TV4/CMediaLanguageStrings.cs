@@ -4,8 +4,8 @@ using IXRIRIO.CommonWPFControls;
 namespace IXRIRIO.StandardTrovis5007_TV4
 {
     /// <summary>
-    /// Texts of a language file by key, for code (get_LanguageString, the indexer) and for
-    /// bindings (path LanguageString[key]), which update when the language changes.
+    /// Texts of a language file by key, for code (the indexer) and for bindings (path
+    /// LanguageString[key]), which update when the language changes.
     /// </summary>
     public class CMediaLanguageStrings : INotifyPropertyChanged
     {
@@ -46,14 +46,6 @@ namespace IXRIRIO.StandardTrovis5007_TV4
         public string this[string a_strKey]
         {
             get { return m_rm.getString(a_strKey); }
-        }
-
-        /// <summary>
-        /// The text of a key, null for an unknown key.
-        /// </summary>
-        public string get_LanguageString(string a_strKey)
-        {
-            return m_rm.getString(a_strKey);
         }
     }
 }

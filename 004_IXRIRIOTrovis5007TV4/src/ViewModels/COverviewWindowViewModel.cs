@@ -96,10 +96,10 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
             LoadedCommand = new CDelegateCommand(LoadedCommandAction);
 
             // Text for warning message
-            MeasuringRangeWarningText = CMediaResources.languageStrings.get_LanguageString("strOverviewErrorCell");
+            MeasuringRangeWarningText = CMediaResources.languageStrings["strOverviewErrorCell"];
 
             // Info text under values, e.g. in red if measuring range is not positiv
-            InfoText = CMediaResources.languageStrings.get_LanguageString("strOverviewWarning");
+            InfoText = CMediaResources.languageStrings["strOverviewWarning"];
 
             int l_index = 0;
 
@@ -146,7 +146,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
                         isOverview = true
                     };
 
-                    TAGText = CMediaResources.languageStrings.get_LanguageString("strOverviewTAG");
+                    TAGText = CMediaResources.languageStrings["strOverviewTAG"];
 
                     // These limits are only initial values; ValidateMeasuringRange replaces them
                     // once the cell range is read.
@@ -232,7 +232,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
                     break;
 
                 case 1:
-                    TAGText = CMediaResources.languageStrings.get_LanguageString("strOverviewFlowTAG");
+                    TAGText = CMediaResources.languageStrings["strOverviewFlowTAG"];
 
                     MediumName = a_parameters[l_index].Value;
                     l_index++;
@@ -402,7 +402,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
             // An unknown cell overrides the per-mode results and swaps in the cell error text.
             if (!IsMeasuringCellValid)
             {
-                MeasuringRangeWarningText = CMediaResources.languageStrings.get_LanguageString("strCellRangeError");
+                MeasuringRangeWarningText = CMediaResources.languageStrings["strCellRangeError"];
                 IsMeasuringMaxRangeValid = false;
                 IsMeasuringMinRangeValid = false;
                 IsMeasuringRangeValid = false;
@@ -413,7 +413,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
             // constructor remains.
             if (!IsMeasuringRangeValid)
             {
-                InfoText = CMediaResources.languageStrings.get_LanguageString("strOverviewError");
+                InfoText = CMediaResources.languageStrings["strOverviewError"];
             }
 
             raisePropertyChangedEvent(nameof(this.InfoText));

@@ -23,14 +23,14 @@ namespace IXRIRIO.Trovis5007_TV4.Views
             InitializeComponent();
 			// Only the first header falls back to an empty string when the text is missing. The
 			// others are prefixed with two spaces to pad them.
-			this.m_ctrlNameGridViewColumnHeader0.Content = CMediaResources.languageStrings.get_LanguageString("strOverviewGridViewColumnHeader0") ?? "";
-			this.m_ctrlNameGridViewColumnHeader1.Content = "  " + CMediaResources.languageStrings.get_LanguageString("strOverviewGridViewColumnHeader1");
-			this.m_ctrlNameGridViewColumnHeader2.Content = "  " + CMediaResources.languageStrings.get_LanguageString("strOverviewGridViewColumnHeader2");
-			this.m_ctrlNameGridViewColumnHeader3.Content = "  " + CMediaResources.languageStrings.get_LanguageString("strOverviewGridViewColumnHeader3");
-			this.m_ctrlNameGridViewColumnHeader4.Content = "  " + CMediaResources.languageStrings.get_LanguageString("strOverviewGridViewColumnHeader4");
-			this.m_ctrlNameGridViewColumnHeader5.Content = "  " + CMediaResources.languageStrings.get_LanguageString("strOverviewGridViewColumnHeader5");
-			this.m_ctrlNameGridViewColumnHeader6.Content = "  " + CMediaResources.languageStrings.get_LanguageString("strOverviewGridViewColumnHeader6");
-			this.m_ctrlNameGridViewColumnHeader7.Content = "  " + CMediaResources.languageStrings.get_LanguageString("strOverviewGridViewColumnHeader7");
+			this.m_ctrlNameGridViewColumnHeader0.Content = CMediaResources.languageStrings["strOverviewGridViewColumnHeader0"] ?? "";
+			this.m_ctrlNameGridViewColumnHeader1.Content = "  " + CMediaResources.languageStrings["strOverviewGridViewColumnHeader1"];
+			this.m_ctrlNameGridViewColumnHeader2.Content = "  " + CMediaResources.languageStrings["strOverviewGridViewColumnHeader2"];
+			this.m_ctrlNameGridViewColumnHeader3.Content = "  " + CMediaResources.languageStrings["strOverviewGridViewColumnHeader3"];
+			this.m_ctrlNameGridViewColumnHeader4.Content = "  " + CMediaResources.languageStrings["strOverviewGridViewColumnHeader4"];
+			this.m_ctrlNameGridViewColumnHeader5.Content = "  " + CMediaResources.languageStrings["strOverviewGridViewColumnHeader5"];
+			this.m_ctrlNameGridViewColumnHeader6.Content = "  " + CMediaResources.languageStrings["strOverviewGridViewColumnHeader6"];
+			this.m_ctrlNameGridViewColumnHeader7.Content = "  " + CMediaResources.languageStrings["strOverviewGridViewColumnHeader7"];
 			// Runs after the header texts are set, so translateControl may overwrite any of them
 			// that it also covers.
 			CStaticLanguage.rm.translateControl(this);
