@@ -294,7 +294,7 @@ namespace IXRIRIO.Trovis5007_TV4
             m_bGridPointView = true;
 
            // Computed once before the loop because it does not depend on the grid point.
-           double v = (m_container.getVolumeForLevel(referenceHeight) * (m_medium.shrinkFactor) * (m_medium.shrinkFactor) * (m_medium.shrinkFactor));
+           double v = m_container.getVolumeForLevel(referenceHeight) * m_medium.shrinkFactor * m_medium.shrinkFactor * m_medium.shrinkFactor;
 
             for (int i = 0; i < m_characteristic.gridPointCount; i++)
             {
