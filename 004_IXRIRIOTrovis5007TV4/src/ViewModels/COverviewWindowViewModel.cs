@@ -96,16 +96,16 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
             LoadedCommand = new CDelegateCommand(LoadedCommandAction);
 
             // Text for warning message
-            MeasuringRangeWarningText = CMediaResources.languageStrings.get_LanguageString("strOverviewErrorCell");
+            MeasuringRangeWarningText = CMediaResources.languageStrings["strOverviewErrorCell"];
 
             // Info text under values, e.g. in red if measuring range is not positiv
-            InfoText = CMediaResources.languageStrings.get_LanguageString("strOverviewWarning");
+            InfoText = CMediaResources.languageStrings["strOverviewWarning"];
 
             int l_index = 0;
 
             // The first parameter selects the layout: 0 gives the standard tank view and 1 gives
             // the basic flow view; any other value throws.
-            int l_viewType = (int)a_parameters[l_index].intValue;
+            int l_viewType = a_parameters[l_index].intValue;
             l_index++;
 
             OptionBargraphText = a_parameters[l_index].Value + ":";
@@ -146,7 +146,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
                         isOverview = true
                     };
 
-                    TAGText = CMediaResources.languageStrings.get_LanguageString("strOverviewTAG");
+                    TAGText = CMediaResources.languageStrings["strOverviewTAG"];
 
                     // These limits are only initial values; ValidateMeasuringRange replaces them
                     // once the cell range is read.
@@ -169,7 +169,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
                     l_container.init();
                     // The characteristic is initialised after the container because it depends on
                     // the initialised container.
-                    l_characteristic.init(l_container, 1000);
+                    l_characteristic.init(l_container, CTrovis5007Constants.CHARACTERISTIC_FULL_SCALE);
 
                     l_drawing.type = l_container.type;
                     l_drawing.bottom = l_container.bottomShape;
@@ -222,7 +222,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
                     ContainerDrawing = l_drawing.createTankDrawing();
 
                     // Get Medium Data
-                    for (int i = 0; i < 8; i++)
+                    for (int i = 0; i < CTrovis5007Constants.MEDIA_COUNT; i++)
                     {
                         CMedium l_medium = CMediaFactory.createMediumFromData(a_parameters, ref l_index, EMediumFlags.NONE);
                         MediumData.Add(l_medium);
@@ -232,7 +232,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
                     break;
 
                 case 1:
-                    TAGText = CMediaResources.languageStrings.get_LanguageString("strOverviewFlowTAG");
+                    TAGText = CMediaResources.languageStrings["strOverviewFlowTAG"];
 
                     MediumName = a_parameters[l_index].Value;
                     l_index++;
@@ -330,7 +330,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
 
             // The window must be a COverviewWindowView that can be cast to the invoke wrapper,
             // otherwise the cast throws.
-            m_communication.invokeObject = (IInvokeObject)(CWPFInvokeWrapper)l_window;
+            m_communication.invokeObject = (CWPFInvokeWrapper)l_window;
             m_communication.readAsyncResultEvent += Communication_readAsyncResultEvent;
             m_communication.errorResultEvent += Communication_errorResultEvent;
             // The handlers are attached before the read starts so the reply cannot be missed.
@@ -402,7 +402,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
             // An unknown cell overrides the per-mode results and swaps in the cell error text.
             if (!IsMeasuringCellValid)
             {
-                MeasuringRangeWarningText = CMediaResources.languageStrings.get_LanguageString("strCellRangeError");
+                MeasuringRangeWarningText = CMediaResources.languageStrings["strCellRangeError"];
                 IsMeasuringMaxRangeValid = false;
                 IsMeasuringMinRangeValid = false;
                 IsMeasuringRangeValid = false;
@@ -413,7 +413,7 @@ namespace IXRIRIO.Trovis5007_TV4.ViewModels
             // constructor remains.
             if (!IsMeasuringRangeValid)
             {
-                InfoText = CMediaResources.languageStrings.get_LanguageString("strOverviewError");
+                InfoText = CMediaResources.languageStrings["strOverviewError"];
             }
 
             raisePropertyChangedEvent(nameof(this.InfoText));
