@@ -43,8 +43,7 @@ namespace IXRIRIO.View4.Commands {
             l_provider.loadAnswers();
             
             foreach (string strDescText in CMessageBox.getAllSavedAnswers()) {
-                string strDisplayText = null;
-                strDisplayText = l_provider.getAnswerDescTranslation(strDescText, CProgramm.database.language);
+                string strDisplayText = l_provider.getAnswerDescTranslation(strDescText, CProgramm.database.language);
                 // With no translation for the database language, the text falls back to the GUI
                 // resource string for the same key.
                 if (strDisplayText == null) {

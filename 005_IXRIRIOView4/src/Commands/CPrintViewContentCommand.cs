@@ -64,8 +64,7 @@ namespace IXRIRIO.View4.Commands {
         /// </summary>
         /// <param name="parameter"></param>
         public void Execute(object parameter) {
-            // The cast throws if the current directory is null or not an IBaseDirectoryTreeNode.
-            CProgramm.applicationControlManager.printViewContent((IBaseDirectoryTreeNode)CProgramm.applicationControlManager.currentDirectory);
+            CProgramm.applicationControlManager.printViewContent(CProgramm.applicationControlManager.currentDirectory);
         }
 
         /// <summary>
@@ -86,9 +85,7 @@ namespace IXRIRIO.View4.Commands {
                 // on to the presenter.
                 System.Reflection.MethodInfo l_viewFunction = l_dir.GetType().GetMethod("view");
                 CBaseViewContentPresenter presenter = new CBaseViewContentPresenter();
-                // The presenter needs the directory's database as CTV4BaseDatabase; any other type
-                // arrives as null.
-                presenter.setDatabase(l_dir.database as CTV4BaseDatabase);
+                presenter.setDatabase(l_dir.database);
                 presenter.executeViewFunction(l_viewFunction, l_dir);
                 l_viewContent = presenter.getContent();
                 // When the view produced no content, nothing is printed and no message is shown.
