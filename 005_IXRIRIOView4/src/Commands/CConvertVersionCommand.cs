@@ -24,17 +24,17 @@ namespace IXRIRIO.View4.Commands {
               new EventHandler(applicationControlManager_isDeviceConnectionOpenChangedEvent);
             // The version event rebuilds the compatible list, which decides whether the command is
             // enabled.
-            CProgramm.applicationControlManager.versionChangedEvent += new EventHandler(versionTable_versionChangedEvent);
+            CProgramm.applicationControlManager.versionChangedEvent += new EventHandler(applicationControlManager_versionChangedEvent);
             // Filled once here so CanExecute is right before the first version change.
             updateCompatibleList();
         }
 
         /// <summary>
-        /// updateCompatibleList
+        /// versionChangedEvent
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void versionTable_versionChangedEvent(object sender, EventArgs e) {
+        private void applicationControlManager_versionChangedEvent(object sender, EventArgs e) {
             // The list is rebuilt on the raising thread before the marshal check; when re-invoked
             // on the UI thread, it is rebuilt a second time.
             updateCompatibleList();                            
@@ -43,7 +43,7 @@ namespace IXRIRIO.View4.Commands {
                 // CanExecuteChanged.
                 if (CProgramm.applicationControlManager.invokeObject.isInvokeRequired) {
                     CProgramm.applicationControlManager.invokeObject.invoke(
-                        new EventHandler(versionTable_versionChangedEvent), new object[] { sender, e });
+                        new EventHandler(applicationControlManager_versionChangedEvent), new object[] { sender, e });
                     return;
                 }
                 CanExecuteChanged(this, EventArgs.Empty);
