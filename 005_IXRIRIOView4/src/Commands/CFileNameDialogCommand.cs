@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 
 using IXRIRIO.TrovisView4Logic;
-using IXRIRIO.View4.Commands;
 
 namespace IXRIRIO.View4.Commands {
     /// <summary>

@@ -5,7 +5,7 @@ namespace IXRIRIO.View4.Commands {
     using IXRIRIO.TrovisView4Logic;
     
     /// <summary>
-    /// Command to go to the root menu
+    /// Command to go up to the parent directory
     /// </summary>
     public class CFolderUpCommand : ICommand {
         /// <summary>
