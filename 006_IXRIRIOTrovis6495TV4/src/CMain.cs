@@ -692,14 +692,14 @@ namespace IXRIRIO.Trovis6495_TV4
                 //convert x1 and y1 to x4 and y4
                 bConvert = true;
                 ndx = 7;
-                string dCache;
+                string strCache;
                 // Copies each even-offset value into the entry after it, moving forward through
                 // the list. An even count of entries from 7 on is assumed, or the last step
                 // indexes past the end.
                 while (ndx < a_data.Count)
                 {
-                    dCache = a_data[ndx].Value; ndx++;
-                    a_data[ndx].Value = dCache; ndx++;
+                    strCache = a_data[ndx].Value; ndx++;
+                    a_data[ndx].Value = strCache; ndx++;
                 }
             }
             if ((nLastProgramVersion >= 120) && (nCurrentProgramVersion < 120))
@@ -709,11 +709,11 @@ namespace IXRIRIO.Trovis6495_TV4
                 // The reverse direction walks backward from the end, copying each entry into the
                 // one before it, and stops at index 7.
                 ndx = a_data.Count - 1;
-                string dCache;
+                string strCache;
                 while (ndx > 6)
                 {
-                    dCache = a_data[ndx].Value; ndx--;
-                    a_data[ndx].Value = dCache; ndx--;
+                    strCache = a_data[ndx].Value; ndx--;
+                    a_data[ndx].Value = strCache; ndx--;
                 }
             }
 
@@ -759,10 +759,10 @@ namespace IXRIRIO.Trovis6495_TV4
                 double dAnzahlParameter = a_Data[nNdx].doubleValue; nNdx++;
                 for (int j = 0; j < dAnzahlParameter; j++)
                 {
-                    ITreeItem FlagToChange = a_Data[nNdx]; nNdx++;
+                    ITreeItem pParameterToChange = a_Data[nNdx]; nNdx++;
                     if (dParam == dParamRef)
                     {
-                        FlagToChange.doubleValue = a_Data[nNdx].doubleValue;
+                        pParameterToChange.doubleValue = a_Data[nNdx].doubleValue;
                     }
                     nNdx++;
                 }
@@ -799,8 +799,8 @@ namespace IXRIRIO.Trovis6495_TV4
             double dAnzahlParameter = a_Data[nNdx].doubleValue; nNdx++;
             for (int j = 0; j < dAnzahlParameter; j++)
             {
-                ITreeItem FlagToChange = a_Data[nNdx]; nNdx++;
-                FlagToChange.doubleValue = a_Data[nNdx].doubleValue; nNdx++;
+                ITreeItem pParameterToChange = a_Data[nNdx]; nNdx++;
+                pParameterToChange.doubleValue = a_Data[nNdx].doubleValue; nNdx++;
             }
 
             return true;
