@@ -368,7 +368,7 @@ namespace IXRIRIO.Trovis6495_TV4
 
                 if (!isValid)
                 {
-                    IMessageBoxProvider msgBox = ((IXRIRIO.TV4Interfaces.IMessageBoxProvider)(a_info.getAdditionalValue("MessageBoxProvider")));
+                    IMessageBoxProvider msgBox = (IMessageBoxProvider)a_info.getAdditionalValue("MessageBoxProvider");
                     msgBox.Show(a_data[nSize + 7].Value, a_info.applicationTitle, ProviderMessageBoxButtons.OK, ProviderMessageBoxIcon.Exclamation);
                     return false;
                 }
@@ -392,7 +392,7 @@ namespace IXRIRIO.Trovis6495_TV4
 
                         if (!parameters.Contains<ITreeItem>(pProceed))
                         {
-                            IMessageBoxProvider msgBox = ((IMessageBoxProvider)(a_info.getAdditionalValue("MessageBoxProvider")));
+                            IMessageBoxProvider msgBox = (IMessageBoxProvider)a_info.getAdditionalValue("MessageBoxProvider");
                             ProviderMessageBoxResultEx result = msgBox.Show(a_data[nSize + 9].Value, a_info.applicationTitle, ProviderMessageBoxButtons.YesNoCancel, ProviderMessageBoxIcon.Question, ProviderMessageBoxDefaultButton.Button2);
                             if (result != ProviderMessageBoxResultEx.Yes) return false;
                         }
@@ -423,7 +423,7 @@ namespace IXRIRIO.Trovis6495_TV4
                 {
                     communication.readAsyncResultEvent -= new ReadResultEventHandler(communication_readAsyncResultEvent);
                     communication.errorResultEvent -= new ErrorEventHandler(communication_errorResultEvent);
-                    ((IDisposable)communication).Dispose();
+                    communication.Dispose();
                 }
             }
         }
@@ -466,7 +466,7 @@ namespace IXRIRIO.Trovis6495_TV4
             {
                 if (communication != null)
                 {
-                    ((IDisposable)communication).Dispose();
+                    communication.Dispose();
                 }
             }
             return true;
@@ -734,7 +734,7 @@ namespace IXRIRIO.Trovis6495_TV4
                 }
                 if (bMessage)
                 {
-                    IMessageBoxProvider msgBox = ((IXRIRIO.TV4Interfaces.IMessageBoxProvider)(a_info.getAdditionalValue("MessageBoxProvider")));
+                    IMessageBoxProvider msgBox = (IMessageBoxProvider)a_info.getAdditionalValue("MessageBoxProvider");
                     msgBox.Show(CStaticLanguage.rm.getString("KonvertierungsMessageBox1"), a_info.applicationTitle, ProviderMessageBoxButtons.OK, ProviderMessageBoxIcon.Question);
                 }
             }
