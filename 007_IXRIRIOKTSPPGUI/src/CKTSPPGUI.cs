@@ -56,7 +56,7 @@ namespace IXRIRIO.KTSPPGUI
             {
                 // Reached only if the constructor call or Log threw. If the constructor itself
                 // threw, m_Logger is still null here and this line throws in turn.
-                m_Logger.Log("CKTSPPGUI::CKTSPPGUI() " + ex.Message + " :\n" + ex.StackTrace + " :\n" + ex.Source + " :\n" + ex.InnerException);;
+                m_Logger.Log("CKTSPPGUI::CKTSPPGUI() " + ex.Message + " :\n" + ex.StackTrace + " :\n" + ex.Source + " :\n" + ex.InnerException);
             }
     }
 
@@ -168,8 +168,8 @@ namespace IXRIRIO.KTSPPGUI
             alternativeList.Add("IsBaud9600", bIsBaud9600.ToString());
             // These defaults must stay in step with those in showOtherDeviceDialog, so the dialog
             // and the client see the same values for unset keys.
-            string str = loadStringParam("KTSPPGUI", "KeyCode", "1732");
-            alternativeList.Add("KeyCode", str);
+            string strKeyCode = loadStringParam("KTSPPGUI", "KeyCode", "1732");
+            alternativeList.Add("KeyCode", strKeyCode);
             string strPhone = loadStringParam("KTSPPGUI", "Phone", "");
             alternativeList.Add("Phone", strPhone);
             string strStation = loadStringParam("KTSPPGUI", "Station", "255");
@@ -707,7 +707,7 @@ namespace IXRIRIO.KTSPPGUI
             bool bIsHostname = loadBoolParam("KTSPPGUI", "IsHostname", false);
             bool bIsBaud9600 = loadBoolParam("KTSPPGUI", "IsBaud9600", true);
             bool bIsAES256 = loadBoolParam("KTSPPGUI", "IsAES256", true);
-            string str = loadStringParam("KTSPPGUI", "KeyCode", "1732");
+            string strKeyCode = loadStringParam("KTSPPGUI", "KeyCode", "1732");
             string strPhone = loadStringParam("KTSPPGUI", "Phone", "");
             string strStation = loadStringParam("KTSPPGUI", "Station", "255");
             string strPort = loadStringParam("KTSPPGUI", "COM", "COM1");
@@ -723,7 +723,7 @@ namespace IXRIRIO.KTSPPGUI
             dlg.Usb = bIsUSB;
             dlg.Tcpip = bIsTcp;
             dlg.Rs232 = bIsRS232;
-            dlg.KeyCode = str;
+            dlg.KeyCode = strKeyCode;
             dlg.Phone = strPhone;
             dlg.Station = strStation;
             dlg.StationModem = strStationModem;
