@@ -793,9 +793,8 @@ namespace IXRIRIO.KTSPPGUI
     {
       switch (a_error)
       {
-        // The value 0 is matched as a raw constant, so this case is for the enum's zero value,
-        // which maps to an empty string.
-        case 0:
+        // No error maps to an empty string.
+        case RWParameterErrorEnum.Ok:
           return "";
         case RWParameterErrorEnum.Unknown:
           return "An other error occured!";
