@@ -65,7 +65,7 @@ namespace IXRIRIO.KTSPPGUI
     /// <summary>
     /// Gets the remote client connection
     /// </summary>
-    ///       /// <value>The remote client connection.</value>
+    /// <value>The remote client connection.</value>
     //----------------------------------------------------------------------------
     public IRemoteClientConnection remoteClientConnection
     {
@@ -623,7 +623,7 @@ namespace IXRIRIO.KTSPPGUI
                                                                     string[] a_strBaudRates, int a_nBaudRateIndex)
     {
             m_Logger.Log("IXRIRIO_TV4.KTSPPGUI::showCOMConnectionDialog");
-            IXRIRIO.SdcBaseGUI.CCOMConnectionDlg dlg = new IXRIRIO.SdcBaseGUI.CCOMConnectionDlg(m_remoteClientConnection, m_rm, a_strConnections,
+            CCOMConnectionDlg dlg = new CCOMConnectionDlg(m_remoteClientConnection, m_rm, a_strConnections,
                 a_strConnectionsDisplayName, a_nShowCount, a_bDetectAvailable, a_strBaudRates, a_nBaudRateIndex, null);
 
             // Unlike showServerDialog, this has no null check, so it throws when no main window
