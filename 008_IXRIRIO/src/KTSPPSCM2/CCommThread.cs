@@ -12,7 +12,6 @@ using IXRIRIO.PureBaseTools;
 
 
 using static IXRIRIO.KTCommonClasses.ModulDatenaustausch;
-using static IXRIRIO.KTSPPSCM2.KTSPPSCM2Constants;
 using static IXRIRIO.KTSPPSCM2.CKTSPPSCM2;
 
 namespace IXRIRIO.KTSPPSCM2
@@ -374,7 +373,7 @@ namespace IXRIRIO.KTSPPSCM2
                                 ktCommItem.m_hwversion = gerät[3];
                                 // Holding-register items go to the HR block list, and all others
                                 // go to the coil list.
-                                if (ktCommItem.m_MDBtype == FunctionCode.READ_HOLDING_REGISTERS)
+                                if (ktCommItem.m_MDBtype == MDBTYPE.HR)
                                 {
                                     ktCommItem.AddRegistersToBlocks(ref this.m_55xxHRBlocks);
                                 }

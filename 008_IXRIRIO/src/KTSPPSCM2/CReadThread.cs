@@ -151,7 +151,7 @@ namespace IXRIRIO.KTSPPSCM2
                             // the item is first created, so those lists grow only with new ids.
                             m_KTCommItems.Add(rp.id, ktci);
                             m_ktsppscm.m_Logger.Log("readParametersFromDevice after m_KTCommItems.add", 10);
-                            if (ktci.m_MDBtype == MDB_TYPE.HR)
+                            if (ktci.m_MDBtype == MDBTYPE.HR)
                             {
                                 ktci.AddRegistersToBlocks(ref m_55xxHRBlocks);
                             }

@@ -375,7 +375,7 @@ namespace IXRIRIO.KTSPPSCM2
 
 							// Only 16-bit read/write items go into holding-register blocks. Every
 							// other type is treated as a bit and goes into coil blocks.
-							if (cKTCommItem.m_MDBtype == EMDBType.kMDBInt16_Read_Write)
+							if (cKTCommItem.m_MDBtype == MDBTYPE.HR)
 							{
 								cKTCommItem.m_strValue = rwParam.data;
 								cKTCommItem.AddRegistersToBlocks(ref m_55xxHRBlocks);
