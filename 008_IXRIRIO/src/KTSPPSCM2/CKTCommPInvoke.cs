@@ -14,27 +14,27 @@ namespace IXRIRIO.KTSPPSCM2
 		static bool? bIsWin64 = null;
 
 		// Object for locking in methods
-		static private object obj = new Object();
+		static private object m_lock = new Object();
 
 		//! <summary> (method) Checks if the process is a x64 process
 		//! </summary>
 		static bool IsWin64()
 		{
-			lock (obj)
+			lock (m_lock)
 			{
 				// If variable equal 'null'
 				if (bIsWin64.HasValue == false)
 					// It equal true if the process is a x64 process
 					bIsWin64 = Environment.Is64BitProcess;
 
-				return Convert.ToBoolean(bIsWin64);
+				return bIsWin64.Value;
 			}
 		}
 		//! <summary> (method) Establishes a connection to the selected device
 		//! </summary>
 		static public int KTCommPIConnectToDevice()
 		{
-			lock (obj)
+			lock (m_lock)
 			{
 				if (IsWin64())
 					return CKTWIN64.KTCommPIConnectToDevice();
@@ -46,7 +46,7 @@ namespace IXRIRIO.KTSPPSCM2
 		//! </summary>
 		static public bool KTCommPIIsDeviceConnected()
 		{
-			lock (obj)
+			lock (m_lock)
 			{
 				if (IsWin64())
 					return CKTWIN64.KTCommPIIsDeviceConnected();
@@ -59,7 +59,7 @@ namespace IXRIRIO.KTSPPSCM2
 		//! </summary>
 		static public void KTCommPIDisconnectFromDevice()
 		{
-			lock (obj)
+			lock (m_lock)
 			{
 				if (IsWin64())
 					CKTWIN64.KTCommPIDisconnectFromDevice();
@@ -71,7 +71,7 @@ namespace IXRIRIO.KTSPPSCM2
 		//! </summary>
 		static public void KTCommSetCommParameter(string a_strParameterName, string a_strParameterValue)
 		{
-			lock (obj)
+			lock (m_lock)
 			{
 				if (IsWin64())
 					CKTWIN64.KTCommSetCommunicationParameter(a_strParameterName, a_strParameterValue);
@@ -83,7 +83,7 @@ namespace IXRIRIO.KTSPPSCM2
 		//! </summary>
 		static public int KTCommPIReadHRBlock(uint nStartHR, uint length, ushort[] data)
 		{
-			lock (obj)
+			lock (m_lock)
 			{
 				if (IsWin64())
 					return CKTWIN64.KTCommPIReadHRBlock(nStartHR, length, data);
@@ -95,7 +95,7 @@ namespace IXRIRIO.KTSPPSCM2
 		//! </summary>
 		static public int KTCommPIReadCoilBlock(uint nStartCoil, uint length, ushort[] data)
 		{
-			lock (obj)
+			lock (m_lock)
 			{
 				if (IsWin64())
 					return CKTWIN64.KTCommPIReadCoilBlock(nStartCoil, length, data);
@@ -108,7 +108,7 @@ namespace IXRIRIO.KTSPPSCM2
 		static public int KTCommPIWriteHRBlock(uint nStartHR, uint length, ushort[] data)
 		{
 			// data must hold at least length values. The native call reads from it directly.
-			lock (obj)
+			lock (m_lock)
 			{
 				if (IsWin64())
 					return CKTWIN64.KTCommPIWriteHRBlock(nStartHR, length, data);
@@ -120,7 +120,7 @@ namespace IXRIRIO.KTSPPSCM2
 		//! </summary>
 		static public int KTCommPIWriteCoilBlock(uint nStartCoil, uint length, ushort[] data)
 		{
-			lock (obj)
+			lock (m_lock)
 			{
 				if (IsWin64())
 					return CKTWIN64.KTCommPIWriteCoilBlock(nStartCoil, length, data);
@@ -132,7 +132,7 @@ namespace IXRIRIO.KTSPPSCM2
 		//! </summary>
 		static public int KTCommPIResetRegler()
 		{
-			lock (obj)
+			lock (m_lock)
 			{
 				if (IsWin64())
 					return CKTWIN64.KTCommPIResetRegler();
