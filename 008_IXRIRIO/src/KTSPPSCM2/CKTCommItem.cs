@@ -1048,7 +1048,7 @@ namespace IXRIRIO.KTSPPSCM2
             }
             else
             {
-                bool flag = false;
+                bool bFound = false;
                 m_Logger.Log("AddRegistersToBlocks : stage 2 at item : " + m_strID, 10);
                 // The first block that covers the whole sorted range is reused, so items in the
                 // same region share one read buffer.
@@ -1062,7 +1062,7 @@ namespace IXRIRIO.KTSPPSCM2
                         {
                             m_Logger.Log("AddRegistersToBlocks : COILS BLock[start = " + block2.nStart.ToString() + ",  end =  " + block2.nEnd.ToString() + "]", 10);
                         }
-                        flag = true;
+                        bFound = true;
                         for (int j = 0; j < m_registers.Count; j++)
                         {
                             this.m_BlockMap.Add((uint)m_registers[j], block2);
@@ -1071,13 +1071,13 @@ namespace IXRIRIO.KTSPPSCM2
                         // of that block goes to the device.
                         block2.timeStamp = CPerformanceCounter.getAbsoluteMS() - 5000L;
                     }
-                    if (flag)
+                    if (bFound)
                     {
                         break;
                     }
                 }
-                m_Logger.Log("AddRegistersToBlocks : stage 3 at item : " + m_strID + "  found =" + flag.ToString(), 10);
-                if (!flag)
+                m_Logger.Log("AddRegistersToBlocks : stage 3 at item : " + m_strID + "  found =" + bFound.ToString(), 10);
+                if (!bFound)
                 {
                     block = new C55xxBlock();
                     m_registers.Sort();
@@ -1122,7 +1122,7 @@ namespace IXRIRIO.KTSPPSCM2
                     {
                         this.m_BlockMap.Add((uint)m_registers[j], block);
                     }
-                    flag = true;
+                    bFound = true;
                 }
             }
         }
@@ -3418,11 +3418,11 @@ namespace IXRIRIO.KTSPPSCM2
         {
             try
             {
-                int num = 1;
+                int month = 1;
                 int days = 0;
-                while (num < nMonth)
+                while (month < nMonth)
                 {
-                    days += DateTime.DaysInMonth(DateTime.Now.Year, num++);
+                    days += DateTime.DaysInMonth(DateTime.Now.Year, month++);
                 }
                 days += nDay;
                 strDatex = days.ToString();
