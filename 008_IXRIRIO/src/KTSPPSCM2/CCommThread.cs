@@ -34,7 +34,7 @@ namespace IXRIRIO.KTSPPSCM2
             this.bReadNow = false;
             this.bWriteNow = false;
             // Back-dated by 5000 ms, so a new block already looks 5 s old to any age check.
-            this.timeStamp = CPerformanceCounter.getAbsoluteMS() - 5000;
+            this.timeStamp = CPerformanceCounter.getAbsoluteMS() - CKTCommItem.DECAY_TIME;
             this.data = Array.Empty<ushort>();
             this.modified = Array.Empty<byte>();
         }

@@ -1069,7 +1069,7 @@ namespace IXRIRIO.KTSPPSCM2
                         }
                         // The timestamp is set just outside the decay window, so the next ReadData
                         // of that block goes to the device.
-                        block2.timeStamp = CPerformanceCounter.getAbsoluteMS() - 5000L;
+                        block2.timeStamp = CPerformanceCounter.getAbsoluteMS() - DECAY_TIME;
                     }
                     if (bFound)
                     {
