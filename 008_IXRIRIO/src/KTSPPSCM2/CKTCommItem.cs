@@ -225,7 +225,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 0:
                         {
                             m_type = DataType.ByteNoOffset;
-                            uint uiPOS = (uint)(((long)(nPos - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             // The mask keeps the byte this item does not own. 0xFF00 keeps the
                             // high byte when the item writes the low byte; 0x00FF does the
@@ -237,7 +237,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 1:
                     {
                         m_type = DataType.Byte;
-                        uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                        uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                         m_registers.Add(uiPOS);
                         m_masks.Add(m_bLowByte ? (ushort)0xFF00u : (ushort)0xFFu);
                         m_bMustReadBeforeWrite = true;
@@ -246,7 +246,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 21:
                         {
                             m_type = DataType.ByteWMZ1ModeOrTariff;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             // This keeps the other byte and every bit of this byte except bit
                             // nSub. Example: low byte, nSub 2 gives 0xFF00 | ~0x0004 = 0xFFFB.
@@ -257,7 +257,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 2:
                         {
                             m_type = DataType.Int16Intel;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             // A 16-bit value that starts in a high byte spans two registers: the
                             // high byte of uiPOS and the low byte of uiPOS+1. Each register then
@@ -280,10 +280,10 @@ namespace IXRIRIO.KTSPPSCM2
                     case 5:
                         {
                             m_type = DataType.ErrMsgCodeFrom2Reg;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             // The error code uses two registers, one at the main position and one
                             // at the position after the comma. Each position takes its own shift.
-                            uint uiPOS1 = (uint)(((long)((nSecondPos + numOdSet) - nSecondPos % SPM_FACTOR) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS1 = (uint)((nSecondPos + numOdSet - nSecondPos % SPM_FACTOR) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             m_registers.Add(uiPOS1);
                             // Both registers keep every bit except bit nSub.
@@ -323,7 +323,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 3:
                         {
                             m_type = DataType.ByteTemp;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             m_masks.Add(m_bLowByte ? (ushort)0xFF00u : (ushort)0xFFu);
                             m_bMustReadBeforeWrite = true;
@@ -332,7 +332,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 4:
                         {
                             m_type = DataType.ByteRoomRef;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             m_masks.Add(m_bLowByte ? (ushort)0xFF00u : (ushort)0xFFu);
                             m_bMustReadBeforeWrite = true;
@@ -341,7 +341,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 10:
                         {
                             m_type = DataType.DayOfYear;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             if (!m_bLowByte)
                             {
@@ -359,7 +359,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 15:
                         {
                             m_type = DataType.Text;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             // For text and byte arrays nSub is the byte length.
                             if (nSub == 1)
                             {
@@ -435,7 +435,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 16:
                         {
                             m_type = DataType.ByteArray;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             if (nSub == 1)
                             {
                                 numRegisters = 1;
@@ -501,7 +501,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 17:
                         {
                             m_type = DataType.Int16IntelElement;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             if (!m_bLowByte)
                             {
@@ -519,7 +519,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 18:
                         {
                             m_type = DataType.ArrayOf12Bytes;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             // Twelve bytes fill 6 registers. A high-byte start needs a seventh
                             // register for the last byte.
                             numRegisters = 6 + (!m_bLowByte ? 1 : 0);
@@ -576,7 +576,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 20:
                         {
                             m_type = DataType.BitsInByte;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             // Bits 8 and above index the full 16-bit register directly, so no byte
                             // selection and no prior read are needed.
@@ -1042,7 +1042,7 @@ namespace IXRIRIO.KTSPPSCM2
                 // item.
                 for (int i = 0; i < m_registers.Count; i++)
                 {
-                    m_BlockMap.Add((uint)m_registers[i], block);
+                    m_BlockMap.Add(m_registers[i], block);
                 }
                 m_Logger.Log("AddRegistersToBlocks : a new block start=" + block.nStart.ToString() + "  end=" + block.nEnd.ToString(), 10);
             }
@@ -1065,7 +1065,7 @@ namespace IXRIRIO.KTSPPSCM2
                         bFound = true;
                         for (int j = 0; j < m_registers.Count; j++)
                         {
-                            this.m_BlockMap.Add((uint)m_registers[j], block2);
+                            this.m_BlockMap.Add(m_registers[j], block2);
                         }
                         // The timestamp is set just outside the decay window, so the next ReadData
                         // of that block goes to the device.
@@ -1120,7 +1120,7 @@ namespace IXRIRIO.KTSPPSCM2
                     theList.Add(block);
                     for (int j = 0; j < m_registers.Count; j++)
                     {
-                        this.m_BlockMap.Add((uint)m_registers[j], block);
+                        this.m_BlockMap.Add(m_registers[j], block);
                     }
                     bFound = true;
                 }
@@ -1153,14 +1153,14 @@ namespace IXRIRIO.KTSPPSCM2
                     m_Logger.Log("AddDataToBlocks 3 length=" + block.data.Length.ToString()+" regigiter - aBlockstart =" + ((int)(uiRegister) - block.nStart).ToString(), 10);
                     // The buffer may be shorter than the register offset, for example before the
                     // first read. It grows and the new cells are zeroed.
-                    if (block.data.Length < ((long)uiRegister - (long)block.nStart)+1)
+                    if (block.data.Length < (uiRegister - block.nStart) + 1)
                     {
                         m_Logger.Log("AddDataToBlocks 3.5 item " + m_strID + " will assert unconditionaly", 10);
                         int nOldLength = block.data.Length;
                         Array.Resize(ref block.data, (int)uiRegister - block.nStart + 1);
-                        block.data[(long)uiRegister - (long)block.nStart] = (0);
+                        block.data[uiRegister - block.nStart] = 0;
                         Array.Resize(ref block.modified, (int)uiRegister - block.nStart + 1);
-                        block.modified[(long)uiRegister - (long)block.nStart] = 0;
+                        block.modified[uiRegister - block.nStart] = 0;
                         m_Logger.Log("AddDataToBlocks Block[" + block.nStart.ToString() + ", " + block.nEnd.ToString() + "]" + "  Old Length = " + nOldLength.ToString() +
                             " new length = "+ block.data.Length.ToString(), 10);
 
@@ -1445,7 +1445,7 @@ namespace IXRIRIO.KTSPPSCM2
                         int numOffset = 0;
                         for (int i = 0; i < m_registers.Count; i++)
                         {
-                            m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + ((uint)m_registers[i] - block.nStart).ToString(), 10);
+                            m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + (m_registers[i] - block.nStart).ToString(), 10);
                             // Only registers inside this block are copied; the others are handled
                             // in a later pass of the block loop.
                             if ((block.nStart <= (int)m_registers[i]) && (block.nEnd >= (int)m_registers[i]))
@@ -1454,9 +1454,9 @@ namespace IXRIRIO.KTSPPSCM2
                                 {
                                     m_DataMap.Remove(m_registers[i]);
                                 }
-                                m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + ((uint)m_registers[i] - block.nStart).ToString(), 10);
-                                m_DataMap.Add(m_registers[i], block.data[(uint)m_registers[i] - block.nStart]);
-                                m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData    register: " + (m_registers[i]).ToString() + " data: " + block.data[(uint)m_registers[i] - block.nStart].ToString(), 10);
+                                m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + (m_registers[i] - block.nStart).ToString(), 10);
+                                m_DataMap.Add(m_registers[i], block.data[m_registers[i] - block.nStart]);
+                                m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData    register: " + (m_registers[i]).ToString() + " data: " + block.data[m_registers[i] - block.nStart].ToString(), 10);
 
                             }
                             numOffset++;
@@ -1613,16 +1613,16 @@ namespace IXRIRIO.KTSPPSCM2
                             int numOffset = 0;
                             for (int i = 0; i < m_registers.Count; i++)
                             {
-                                m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + ((uint)m_registers[i] - block.nStart).ToString(), 10);
+                                m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + (m_registers[i] - block.nStart).ToString(), 10);
                                 if ((block.nStart <= (int)m_registers[i]) && (block.nEnd >= (int)m_registers[i]))
                                 {
                                     if (m_DataMap.ContainsKey(m_registers[i]))
                                     {
                                         m_DataMap.Remove(m_registers[i]);
                                     }
-                                    m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + ((uint)m_registers[i] - block.nStart).ToString(), 10);
-                                    m_DataMap.Add(m_registers[i], block.data[(uint)m_registers[i] - block.nStart]);
-                                    m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData    register: " + (m_registers[i]).ToString() + " data: " + block.data[(uint)m_registers[i] - block.nStart].ToString(), 10);
+                                    m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + (m_registers[i] - block.nStart).ToString(), 10);
+                                    m_DataMap.Add(m_registers[i], block.data[m_registers[i] - block.nStart]);
+                                    m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData    register: " + (m_registers[i]).ToString() + " data: " + block.data[m_registers[i] - block.nStart].ToString(), 10);
 
                                 }
                                 numOffset++;
@@ -1708,7 +1708,7 @@ namespace IXRIRIO.KTSPPSCM2
                                     foreach(var rspb in m_registers)
                                     {
                                         ushort[] writeData = new ushort[1];
-                                        int dataStart = (int)((uint)rspb - block.nStart);
+                                        int dataStart = (int)(rspb - block.nStart);
                                         writeData[0] = block.data[dataStart];
                                         int nRegisterRet = CKTCommPInvoke.KTCommPIWriteHRBlock(
                                             rspb,
@@ -1750,10 +1750,10 @@ namespace IXRIRIO.KTSPPSCM2
                             for (int i = 0; i < m_registers.Count; i++)
                             {
                                 ushort[] writeData = new ushort[1];
-                                int nstart = (int)((uint)m_registers[i] - block.nStart);
+                                int nstart = (int)(m_registers[i] - block.nStart);
                                 writeData[0] = block.data[nstart];
                                 nRet = CKTCommPInvoke.KTCommPIWriteHRBlock(
-                                    (uint)m_registers[i],
+                                    m_registers[i],
                                     (uint)1,
                                     writeData);
                                 if (nRet == -1 | nRet == -2 | nRet == -3)
@@ -1782,10 +1782,10 @@ namespace IXRIRIO.KTSPPSCM2
                         {
                             ushort[] writeData = new ushort[1];
                             // Coil items write only their first coil.
-                            int nstart = (int)((uint)m_registers[0] - block.nStart);
+                            int nstart = (int)(m_registers[0] - block.nStart);
                             writeData[0] = block.data[nstart];
                             nRet = CKTCommPInvoke.KTCommPIWriteCoilBlock(
-                                (uint)m_registers[0],
+                                m_registers[0],
                                 (uint)1,
                                 writeData);
                             m_Logger.Log("CKTCommItem : WriteData Coil 1", 10);
