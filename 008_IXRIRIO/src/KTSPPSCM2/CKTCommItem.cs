@@ -1241,7 +1241,6 @@ namespace IXRIRIO.KTSPPSCM2
             bool bReadBlock = true;
             foreach (KeyValuePair<uint, C55xxBlock> pairblock in m_BlockMap)
             {
-                uint pos = pairblock.Key;
                 C55xxBlock block = pairblock.Value;
                 bRead = false;
                 bReadBlock = true;
@@ -1509,7 +1508,6 @@ namespace IXRIRIO.KTSPPSCM2
                 }
                 foreach (KeyValuePair<uint, C55xxBlock> pairblock in m_BlockMap)
                 {
-                    uint pos = pairblock.Key;
                     C55xxBlock block = pairblock.Value;
                     bRead = false;
                     bReadBlock = true;
@@ -1521,8 +1519,6 @@ namespace IXRIRIO.KTSPPSCM2
                     }
                     if ((CPerformanceCounter.getAbsoluteMS() - block.timeStamp) >= DECAY_TIME)
                     {
-                        // This local is never used; the block buffer is replaced by a new one.
-                        ushort[] data = new ushort[block.nEnd - block.nStart + 1];
                         block.data = new ushort[block.nEnd - block.nStart + 1];
                         block.modified = new byte[block.nEnd - block.nStart + 1];
 
@@ -1666,7 +1662,6 @@ namespace IXRIRIO.KTSPPSCM2
 
             foreach (KeyValuePair<uint, C55xxBlock> pairblock in m_BlockMap)
             {
-                uint pos = pairblock.Key;
                 C55xxBlock block = pairblock.Value;
                 nRet = 1;
                 // A skipped block keeps nRet at 1, so it counts as written.
@@ -3498,7 +3493,6 @@ namespace IXRIRIO.KTSPPSCM2
         {
             foreach (KeyValuePair<uint, C55xxBlock> pair in m_BlockMap)
             {
-                uint key = pair.Key;
                 return (ushort)(pair.Value.nStart);
             }
             return 40000;
