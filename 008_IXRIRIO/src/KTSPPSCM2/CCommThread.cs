@@ -234,7 +234,7 @@ namespace IXRIRIO.KTSPPSCM2
                 this.m_KTCommItems.Clear();
                 this.m_ParameterList.AddRange(a_ParameterList);
                 ushort[] gerät = new ushort[5];
-                int block = 0;
+                int nRet = 0;
                 // Reads 4 holding registers starting at address 1 into gerät. Below, gerät[2] is
                 // used as the version and gerät[3] as the hardware version.
                 CKTCommPInvoke.KTCommPIReadHRBlock(1, 4, gerät);
@@ -253,7 +253,7 @@ namespace IXRIRIO.KTSPPSCM2
                     if (gerät[2] >= 185)
                     {
                         var values = new ushort[nLaenge];
-                        block = CKTCommPInvoke.KTCommPIReadHRBlock((uint)nStart, (uint)nLaenge, values);
+                        nRet = CKTCommPInvoke.KTCommPIReadHRBlock((uint)nStart, (uint)nLaenge, values);
                         Buffer.BlockCopy(values, 0, m_ktsppscm.m_aDatentraegerabbild, n * 2, Math.Min(m_ktsppscm.m_aDatentraegerabbild.Length, nLaenge * 2));
                     }
                     else
@@ -262,11 +262,11 @@ namespace IXRIRIO.KTSPPSCM2
                         // must hold at least nLaenge*2 bytes, e.g. 4096 for 2048 words.
                         if (gerät[2] < 154) nLaenge = 2000;
                         ushort[] values = new ushort[nLaenge];
-                        block += CKTCommPInvoke.KTCommPIReadHRBlock((uint)nStart, (uint)nLaenge, values);
+                        nRet += CKTCommPInvoke.KTCommPIReadHRBlock((uint)nStart, (uint)nLaenge, values);
                         Buffer.BlockCopy(values, 0, m_ktsppscm.m_aDatentraegerabbild, 0, nLaenge * 2);
                     }
-                    // block is 0 only when the read reported success.
-                    if (block == 0)  // ok
+                    // nRet is 0 only when the read reported success.
+                    if (nRet == 0)  // ok
                     {
                         // Byte 0 holds the flag value 2 and the image follows from offset 1, so
                         // image offset k is file offset k+1.

@@ -152,8 +152,8 @@ namespace IXRIRIO.KTSPPSCM2 {
 				// matching message.
 				this.m_nlastError = CKTCommPInvoke.KTCommPIConnectToDevice();
 				this.m_bConnected = (this.m_nlastError == 0);
-				String aa = this.m_bConnected ? "Connected" : " NOT Connected";
-				this.m_Logger.Log(" CKTSPPSCM2::connectToDevice result " + aa, 10);
+				String strResult = this.m_bConnected ? "Connected" : " NOT Connected";
+				this.m_Logger.Log(" CKTSPPSCM2::connectToDevice result " + strResult, 10);
 			} catch (System.Exception e) {
 				this.m_Logger.Log("CKTSPPSCM2.connectToDevice \n" + e.Message + "\n" + e.StackTrace, 10);
 			}

@@ -181,14 +181,14 @@ namespace IXRIRIO.KTSPPSCM2
                     m_ktsppscm.m_Logger.Log("readParametersFromDevice after sleep", 10);
                 }
 
-                foreach (C55xxBlock blub in m_55xxHRBlocks)
+                foreach (C55xxBlock block in m_55xxHRBlocks)
                 {
-                    m_ktsppscm.m_Logger.Log("HR Block start=" + blub.nStart + "  end=" + blub.nEnd, 10);
+                    m_ktsppscm.m_Logger.Log("HR Block start=" + block.nStart + "  end=" + block.nEnd, 10);
                     Thread.Sleep(0);
                 }
-                foreach (C55xxBlock blub in m_55xxCoilsBlocks)
+                foreach (C55xxBlock block in m_55xxCoilsBlocks)
                 {
-                    m_ktsppscm.m_Logger.Log("Coil Block start=" + blub.nStart + "  end=" + blub.nEnd, 10);
+                    m_ktsppscm.m_Logger.Log("Coil Block start=" + block.nStart + "  end=" + block.nEnd, 10);
                     Thread.Sleep(0);
                 }
 
@@ -341,9 +341,9 @@ namespace IXRIRIO.KTSPPSCM2
                         m_ktsppscm.m_Logger.Log("CReadThread::threadMain(2) : items count = " + m_KTCommItems.Count + "   m_ktsppscm.m_bOnlineMode :" + m_ktsppscm.m_bOnlineMode, 10);
                         if (m_KTCommItems.Count <= 2)  //Falls eine Achse gelesen wird, genug ist,sich zu signarlisieren, EEPROM-Device zu sein
                         {
-                            foreach (string blub in m_KTCommItems.Keys)
+                            foreach (string strKey in m_KTCommItems.Keys)
                             {
-                                m_ktsppscm.m_Logger.Log("CReadThread::threadMain(3) item:" + blub, 10);
+                                m_ktsppscm.m_Logger.Log("CReadThread::threadMain(3) item:" + strKey, 10);
                             }
                         }
                         // With more than two items, EEPROM items are read from the image loaded
