@@ -84,8 +84,7 @@ namespace IXRIRIO.KTSPPSCM2
 			}
 			catch (SystemException e)
 			{
-				string strError = e.Message;
-				m_strError = strError;
+				m_strError = e.Message;
 				Trace.WriteLine(String.Format("Open DBase >> {0}\n", m_strError));
 				MessageBox.Show("XMLOpen " + m_strError);
 				bRet = false;
@@ -142,8 +141,8 @@ namespace IXRIRIO.KTSPPSCM2
 			{
 				return false;
 			}
-			string s = string.Format("descendant::{0}[SPP_ID = \"{1}\"]", m_strTable, nID);
-			XmlNode xmlNode = m_xmlDocument.SelectSingleNode(s);
+			string strXpath = string.Format("descendant::{0}[SPP_ID = \"{1}\"]", m_strTable, nID);
+			XmlNode xmlNode = m_xmlDocument.SelectSingleNode(strXpath);
 			if (xmlNode != null)
 			{
 				XmlNode xmlData = xmlNode.SelectSingleNode("child::Position");
@@ -213,8 +212,7 @@ namespace IXRIRIO.KTSPPSCM2
 			}
 			string strXpath = string.Format("descendant::Geraeteliste[Topic = \"{0}\"]", strTopic);
 			XmlNode xmlNodeTopic = m_xmlDocument.SelectSingleNode(strXpath);
-			string s = "child::VonVersion";
-			XmlNode indexNode = xmlNodeTopic?.SelectSingleNode(s);
+			XmlNode indexNode = xmlNodeTopic?.SelectSingleNode("child::VonVersion");
 			if (indexNode != null)
 			{
 				string strSeperator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
@@ -222,7 +220,7 @@ namespace IXRIRIO.KTSPPSCM2
 				// The dot of the file becomes the culture's decimal separator, so "2.5" reads as 2.5
 				// under a comma decimal culture too. The cast truncates, so 2.5 becomes 2.
 				strVersion = strVersion.Replace(".", strSeperator);
-				nVersion = (int)(long)(Convert.ToDouble(strVersion, CultureInfo.CurrentCulture) * 1.0);
+				nVersion = (int)(long)Convert.ToDouble(strVersion, CultureInfo.CurrentCulture);
 			}
 			return xmlNodeTopic != null;
 		}
