@@ -158,36 +158,32 @@ namespace IXRIRIO.KTSPPSCM2
                 {
                     // A nonzero ReadData result ends the pass early, and the items after it keep
                     // the m_bValueOK from their last read.
-                    using (var enumerator = m_KTCommItems.GetEnumerator())
+                    foreach (KeyValuePair<string, CKTCommItem> pair in m_KTCommItems)
                     {
-                        while (enumerator.MoveNext())
-                        {
-                            var pair = enumerator.Current;
-                            m_ktsppscm.m_Logger.Log("CKTSPPSCM2::CReadThread : Read Data loop current item : " + pair.Value.m_strID, 10);
+                        m_ktsppscm.m_Logger.Log("CKTSPPSCM2::CReadThread : Read Data loop current item : " + pair.Value.m_strID, 10);
 
-                            // Checked for each item. On failure the item is marked invalid and its
-                            // parameter gets the error and text, and no read is done.
-                            RWParameterErrorEnum err = m_ktsppscm.preCommandAction(out string txt);
-                            if (err != RWParameterErrorEnum.Ok)
+                        // Checked for each item. On failure the item is marked invalid and its
+                        // parameter gets the error and text, and no read is done.
+                        RWParameterErrorEnum err = m_ktsppscm.preCommandAction(out string txt);
+                        if (err != RWParameterErrorEnum.Ok)
+                        {
+                            CReadWriteParameter param = m_ParameterList.Find(c => c.id == pair.Value.m_strID);
+                            pair.Value.m_bValueOK = false;
+                            if (param != null)
                             {
-                                CReadWriteParameter param = m_ParameterList.Find(c => c.id == pair.Value.m_strID);
-                                pair.Value.m_bValueOK = false;
-                                if (param != null)
-                                {
-                                    param.errorEnum = err;
-                                    param.errorText = txt;
-                                    param.timeStamp = CPerformanceCounter.getAbsoluteMS();
-                                }
+                                param.errorEnum = err;
+                                param.errorText = txt;
+                                param.timeStamp = CPerformanceCounter.getAbsoluteMS();
                             }
-                            else
-                            {
-                                m_ktsppscm.m_Logger.Log("CKTSPPSCM2::readParametersCyclic : Read Data loop current item : " + pair.Value.m_strID, 10);
-                                result = pair.Value.ReadData(false);
-                            }
-                            if (result != 0)
-                            {
-                                break;
-                            }
+                        }
+                        else
+                        {
+                            m_ktsppscm.m_Logger.Log("CKTSPPSCM2::readParametersCyclic : Read Data loop current item : " + pair.Value.m_strID, 10);
+                            result = pair.Value.ReadData(false);
+                        }
+                        if (result != 0)
+                        {
+                            break;
                         }
                     }
 
