@@ -106,7 +106,7 @@ namespace IXRIRIO.KTSPPSCM2
             // A second call would add the registers again, so the call is logged and ignored.
             if (m_bInitialized)
             {
-                m_Logger.Log("initialize item:" + id + " already initialized", 0xa);
+                m_Logger.Log("initialize item:" + id + " already initialized", 10);
                 return;
             }
 
@@ -170,9 +170,9 @@ namespace IXRIRIO.KTSPPSCM2
             // Always 2 here, because this path only runs for firmware 121 or later.
             SPM_FACTOR = m_version < 121 ? 1 : 2;
 
-            m_Logger.Log("initialize 1", 0xa);
+            m_Logger.Log("initialize 1", 10);
             copyDBData(dbEntry);
-            m_Logger.Log("initialize 2", 0xa);
+            m_Logger.Log("initialize 2", 10);
             m_strID = id;
 
             try
@@ -191,8 +191,8 @@ namespace IXRIRIO.KTSPPSCM2
                 m_bLowByte = ((numShift == 0) || (nPos == 0));
                 m_bLowByte1 = true;
 
-                m_Logger.Log("initialize 3 item:" + m_strID + "  strType : " + strType + " strSubType:" + strSubType, 0xa);
-                m_Logger.Log("initialize 3 item:" + m_strID + "  strType : " + strType + " strSubType:" + strSubType, 0xa);
+                m_Logger.Log("initialize 3 item:" + m_strID + "  strType : " + strType + " strSubType:" + strSubType, 10);
+                m_Logger.Log("initialize 3 item:" + m_strID + "  strType : " + strType + " strSubType:" + strSubType, 10);
                 int numOdSet = 0;
                 // A subtype can carry a second byte position after a comma, as in "3,12"; only the
                 // error-code type uses it.
@@ -948,7 +948,7 @@ namespace IXRIRIO.KTSPPSCM2
             }
             catch (Exception err)
             {
-                m_Logger.Log("tom was hast du denn gemacht >> " + err.Message + err.StackTrace, 0xa);
+                m_Logger.Log("tom was hast du denn gemacht >> " + err.Message + err.StackTrace, 10);
             }
         }
 
@@ -996,7 +996,7 @@ namespace IXRIRIO.KTSPPSCM2
 
             // Old firmware always gives Modbus-register items their own block; the first item in
             // an empty list also starts a block.
-            if ((theList.Count == 0) || (((m_type == DataType.Int16IntelMDBReg) || (m_type == DataType.Int16IntelMDBSollIst)) && (m_version < 0xb9)))
+            if ((theList.Count == 0) || (((m_type == DataType.Int16IntelMDBReg) || (m_type == DataType.Int16IntelMDBSollIst)) && (m_version < 185)))
             {
                 block = new C55xxBlock();
                 if (m_registers.Count == 0)
@@ -1010,7 +1010,7 @@ namespace IXRIRIO.KTSPPSCM2
                 m_registers.Sort();
                 // Before firmware 185 the block is exactly the item's register span. Later
                 // firmware uses the predefined block table that contains the first register.
-                if (m_version < 0xb9)
+                if (m_version < 185)
                 {
                     block.nStart = (int)m_registers[0];
                     block.nEnd = (int)m_registers[m_registers.Count - 1];
@@ -1321,7 +1321,7 @@ namespace IXRIRIO.KTSPPSCM2
                         }
                         else
                         {
-                            if ((m_version >= 0xb9) || ((block.data.Length < 2) && (m_type == DataType.Int16IntelMDBReg)) || (m_registers[0] >= 4000))
+                            if ((m_version >= 185) || ((block.data.Length < 2) && (m_type == DataType.Int16IntelMDBReg)) || (m_registers[0] >= 4000))
                             {
                                 // With offset 4000, blocks starting after half of MAX_EEPROM are
                                 // skipped and count as success. Example: MAX_EEPROM 2800 allows
@@ -1398,7 +1398,7 @@ namespace IXRIRIO.KTSPPSCM2
                     else
                     {
                         m_registers.Sort();
-                        if (m_version >= 0xb9 || (m_registers[0] >= SPM_OFFSET))
+                        if (m_version >= 185 || (m_registers[0] >= SPM_OFFSET))
                         {
                             // With offset 4000 only coil blocks starting at 69 or below are read;
                             // others are skipped as success.
@@ -1559,7 +1559,7 @@ namespace IXRIRIO.KTSPPSCM2
                         {
                             m_registers.Sort();
 
-                            if (m_version >= 0xb9)
+                            if (m_version >= 185)
                             {
                                 if (SPM_OFFSET != 4000 || (SPM_OFFSET == 4000 && block.nStart <= 69))
                                 {
@@ -1676,7 +1676,7 @@ namespace IXRIRIO.KTSPPSCM2
                         m_Logger.Log("CKTCommItem : WriteData HR 1 bInforce=" + bInforce.ToString(), 10);
                         // Newer firmware writes from the block buffer, except for single Modbus
                         // registers, which take the per-register path.
-                        if (m_version >= 0xb9 && m_type != DataType.Int16IntelMDBReg)
+                        if (m_version >= 185 && m_type != DataType.Int16IntelMDBReg)
                         {
                             if (SPM_OFFSET != 4000 || (SPM_OFFSET == 4000 && block.nStart <= SPM_OFFSET + MAX_EEPROM/2))
                             {
@@ -1821,7 +1821,7 @@ namespace IXRIRIO.KTSPPSCM2
                 {
                     // After a block write the block is marked fresh, so the next read within
                     // DECAY_TIME reuses the written buffer.
-                    if (m_version >= 0xb9 && m_type != DataType.Int16IntelMDBReg)
+                    if (m_version >= 185 && m_type != DataType.Int16IntelMDBReg)
                     {
                         block.timeStamp = CPerformanceCounter.getAbsoluteMS();
                     }
