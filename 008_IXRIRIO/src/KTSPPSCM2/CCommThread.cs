@@ -198,7 +198,7 @@ namespace IXRIRIO.KTSPPSCM2
                                 if (pair.Value.m_bValueOK)
                                 {
                                     param.data = pair.Value.m_strValue;
-                                    param.errorEnum = 0;
+                                    param.errorEnum = RWParameterErrorEnum.Ok;
                                     param.errorText = null;
                                     param.timeStamp = CPerformanceCounter.getAbsoluteMS();
                                 }
@@ -330,7 +330,7 @@ namespace IXRIRIO.KTSPPSCM2
                     if (param.id == "0")
                     {
                         param.data = "";
-                        param.errorEnum = 0;
+                        param.errorEnum = RWParameterErrorEnum.Ok;
                         param.errorText = null;
                         param.timeStamp = CPerformanceCounter.getAbsoluteMS();
                     }

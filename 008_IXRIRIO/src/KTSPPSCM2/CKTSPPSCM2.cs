@@ -229,7 +229,7 @@ namespace IXRIRIO.KTSPPSCM2 {
 				return RWParameterErrorEnum.CommunicationOperationPending;
 			}
 			this.m_Logger.Log("CKTSPPSCM2::preCommandAction ==> connected", 10);
-			return RWParameterErrorEnum.NoError;
+			return RWParameterErrorEnum.Ok;
 		}
 
 		/*

@@ -96,12 +96,12 @@ namespace IXRIRIO.KTSPPSCM2
                 foreach (CReadWriteParameter rp in m_ParameterList)
                 {
                     m_ktsppscm.m_Logger.Log("readParametersFromDevice 1", 10);
-                    // Id "0" is answered at once with empty data and kOK, without any lookup on
+                    // Id "0" is answered at once with empty data and Ok, without any lookup on
                     // the device.
                     if (rp.id == "0")
                     {
                         rp.data = "";
-                        rp.errorEnum = RWParameterErrorEnum.kOK;
+                        rp.errorEnum = RWParameterErrorEnum.Ok;
                         rp.errorText = null;
                         rp.timeStamp = CPerformanceCounter.getAbsoluteMS();
                         if (!onProgress(m_progressDelegate)) break;
@@ -326,7 +326,7 @@ namespace IXRIRIO.KTSPPSCM2
                     // an id that is not requested now. Such an item is still read, but its result
                     // only reaches m_DoneList.
                     readWriteParameter = m_ParameterList.Find((CReadWriteParameter c) => c.id == kt.Value.m_strID);
-                    if (preCommandActionErrorEnum != RWParameterErrorEnum.kOK)
+                    if (preCommandActionErrorEnum != RWParameterErrorEnum.Ok)
                     {
                         kt.Value.m_bValueOK = false;
                         if (readWriteParameter != null)
@@ -380,7 +380,7 @@ namespace IXRIRIO.KTSPPSCM2
                             if (readWriteParameter != null)
                             {
                                 readWriteParameter.data = kt.Value.m_strValue;
-                                readWriteParameter.errorEnum = RWParameterErrorEnum.kOK;
+                                readWriteParameter.errorEnum = RWParameterErrorEnum.Ok;
                                 readWriteParameter.errorText = null;
                                 readWriteParameter.timeStamp = CPerformanceCounter.getAbsoluteMS();
                             }
@@ -388,9 +388,9 @@ namespace IXRIRIO.KTSPPSCM2
                         else
                         {
                             // An error that is already set, such as one from preCommandAction, is
-                            // kept. Only an entry that still reads kOK is changed to the generic
+                            // kept. Only an entry that still reads Ok is changed to the generic
                             // read error.
-                            if (readWriteParameter != null && readWriteParameter.errorEnum == RWParameterErrorEnum.kOK)
+                            if (readWriteParameter != null && readWriteParameter.errorEnum == RWParameterErrorEnum.Ok)
                             {
                                 readWriteParameter.errorEnum = RWParameterErrorEnum.kErrorReadingParameterFromDevice;
                                 readWriteParameter.errorText = null;
@@ -432,13 +432,13 @@ namespace IXRIRIO.KTSPPSCM2
                             if (comm.Value.m_bValueOK)
                             {
                                 rp.data = comm.Value.m_strValue;
-                                rp.errorEnum = RWParameterErrorEnum.kOK;
+                                rp.errorEnum = RWParameterErrorEnum.Ok;
                                 rp.errorText = null;
                                 rp.timeStamp = CPerformanceCounter.getAbsoluteMS();
                             }
                             else
                             {
-                                if (rp.errorEnum == RWParameterErrorEnum.kOK)
+                                if (rp.errorEnum == RWParameterErrorEnum.Ok)
                                 {
                                     rp.errorEnum = RWParameterErrorEnum.kErrorReadingParameterFromDevice;
                                     rp.errorText = null;

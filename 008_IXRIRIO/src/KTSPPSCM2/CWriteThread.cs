@@ -309,7 +309,7 @@ namespace IXRIRIO.KTSPPSCM2
 					if (rwParam.id == "0") // skip this item .... 
 					{
 						rwParam.data = "";
-						rwParam.errorEnum = RWParameterErrorEnum.IsOK;
+						rwParam.errorEnum = RWParameterErrorEnum.Ok;
 						rwParam.errorText = null;
 						rwParam.timeStamp = CPerformanceCounter.getAbsoluteMS();
 
@@ -355,7 +355,7 @@ namespace IXRIRIO.KTSPPSCM2
 								}
 								else
 								{
-									rwParam.errorEnum = RWParameterErrorEnum.IsOK;
+									rwParam.errorEnum = RWParameterErrorEnum.Ok;
 								}
 								rwParam.errorText = null;
 								rwParam.timeStamp = CPerformanceCounter.getAbsoluteMS();
@@ -470,7 +470,7 @@ namespace IXRIRIO.KTSPPSCM2
 					// A failed pre-command marks this item and forces nRes to an error, which ends
 					// the loop after this item.
 					RWParameterErrorEnum PreActionError = m_ktsppscm.preCommandAction(out strErrorMessage);
-					if (PreActionError != RWParameterErrorEnum.IsOK)
+					if (PreActionError != RWParameterErrorEnum.Ok)
 					{
 						CReadWriteParameter rwItem = m_ParameterList.Find(c => c.id == item.Value.m_strID);
 						nRes = (int)CWriteThread.Eresult.kError;
@@ -535,7 +535,7 @@ namespace IXRIRIO.KTSPPSCM2
 						{
 							if (nRes == (int)CWriteThread.Eresult.kOK)
 							{
-								rwItem.errorEnum = RWParameterErrorEnum.IsOK;
+								rwItem.errorEnum = RWParameterErrorEnum.Ok;
 								rwItem.errorText = null;
 								rwItem.timeStamp = CPerformanceCounter.getAbsoluteMS();
 							}
@@ -575,7 +575,7 @@ namespace IXRIRIO.KTSPPSCM2
 						{
 							if (item.Value.m_bWritten && item.Value.m_nWriteError == (int)CWriteThread.Eresult.kOK)
 							{
-								rwItem.errorEnum = (nRC == 0 && nWritten == nToWrite) ? RWParameterErrorEnum.IsOK : RWParameterErrorEnum.WriteFailed;
+								rwItem.errorEnum = (nRC == 0 && nWritten == nToWrite) ? RWParameterErrorEnum.Ok : RWParameterErrorEnum.WriteFailed;
 								rwItem.errorText = null;
 								rwItem.timeStamp = CPerformanceCounter.getAbsoluteMS();
 							}
