@@ -12,7 +12,6 @@ using IXRIRIO.PureBaseTools;
 
 
 using static IXRIRIO.KTCommonClasses.ModulDatenaustausch;
-using static IXRIRIO.KTSPPSCM2.KTSPPSCM2Constants;
 using static IXRIRIO.KTSPPSCM2.CKTSPPSCM2;
 
 namespace IXRIRIO.KTSPPSCM2
@@ -35,7 +34,7 @@ namespace IXRIRIO.KTSPPSCM2
             this.bReadNow = false;
             this.bWriteNow = false;
             // Back-dated by 5000 ms, so a new block already looks 5 s old to any age check.
-            this.timeStamp = CPerformanceCounter.getAbsoluteMS() - 5000;
+            this.timeStamp = CPerformanceCounter.getAbsoluteMS() - CKTCommItem.DECAY_TIME;
             this.data = Array.Empty<ushort>();
             this.modified = Array.Empty<byte>();
         }
@@ -159,36 +158,32 @@ namespace IXRIRIO.KTSPPSCM2
                 {
                     // A nonzero ReadData result ends the pass early, and the items after it keep
                     // the m_bValueOK from their last read.
-                    using (var enumerator = m_KTCommItems.GetEnumerator())
+                    foreach (KeyValuePair<string, CKTCommItem> pair in m_KTCommItems)
                     {
-                        while (enumerator.MoveNext())
-                        {
-                            var pair = enumerator.Current;
-                            m_ktsppscm.m_Logger.Log("CKTSPPSCM2::CReadThread : Read Data loop current item : " + pair.Value.m_strID, 10);
+                        m_ktsppscm.m_Logger.Log("CKTSPPSCM2::CReadThread : Read Data loop current item : " + pair.Value.m_strID, 10);
 
-                            // Checked for each item. On failure the item is marked invalid and its
-                            // parameter gets the error and text, and no read is done.
-                            RWParameterErrorEnum err = m_ktsppscm.preCommandAction(out string txt);
-                            if (err != RWParameterErrorEnum.Ok)
+                        // Checked for each item. On failure the item is marked invalid and its
+                        // parameter gets the error and text, and no read is done.
+                        RWParameterErrorEnum err = m_ktsppscm.preCommandAction(out string txt);
+                        if (err != RWParameterErrorEnum.Ok)
+                        {
+                            CReadWriteParameter param = m_ParameterList.Find(c => c.id == pair.Value.m_strID);
+                            pair.Value.m_bValueOK = false;
+                            if (param != null)
                             {
-                                CReadWriteParameter param = m_ParameterList.Find(c => c.id == pair.Value.m_strID);
-                                pair.Value.m_bValueOK = false;
-                                if (param != null)
-                                {
-                                    param.errorEnum = err;
-                                    param.errorText = txt;
-                                    param.timeStamp = CPerformanceCounter.getAbsoluteMS();
-                                }
+                                param.errorEnum = err;
+                                param.errorText = txt;
+                                param.timeStamp = CPerformanceCounter.getAbsoluteMS();
                             }
-                            else
-                            {
-                                m_ktsppscm.m_Logger.Log("CKTSPPSCM2::readParametersCyclic : Read Data loop current item : " + pair.Value.m_strID, 10);
-                                result = pair.Value.ReadData(false);
-                            }
-                            if (result != 0)
-                            {
-                                break;
-                            }
+                        }
+                        else
+                        {
+                            m_ktsppscm.m_Logger.Log("CKTSPPSCM2::readParametersCyclic : Read Data loop current item : " + pair.Value.m_strID, 10);
+                            result = pair.Value.ReadData(false);
+                        }
+                        if (result != 0)
+                        {
+                            break;
                         }
                     }
 
@@ -203,7 +198,7 @@ namespace IXRIRIO.KTSPPSCM2
                                 if (pair.Value.m_bValueOK)
                                 {
                                     param.data = pair.Value.m_strValue;
-                                    param.errorEnum = 0;
+                                    param.errorEnum = RWParameterErrorEnum.Ok;
                                     param.errorText = null;
                                     param.timeStamp = CPerformanceCounter.getAbsoluteMS();
                                 }
@@ -235,7 +230,7 @@ namespace IXRIRIO.KTSPPSCM2
                 this.m_KTCommItems.Clear();
                 this.m_ParameterList.AddRange(a_ParameterList);
                 ushort[] gerät = new ushort[5];
-                int block = 0;
+                int nRet = 0;
                 // Reads 4 holding registers starting at address 1 into gerät. Below, gerät[2] is
                 // used as the version and gerät[3] as the hardware version.
                 CKTCommPInvoke.KTCommPIReadHRBlock(1, 4, gerät);
@@ -254,7 +249,7 @@ namespace IXRIRIO.KTSPPSCM2
                     if (gerät[2] >= 185)
                     {
                         var values = new ushort[nLaenge];
-                        block = CKTCommPInvoke.KTCommPIReadHRBlock((uint)nStart, (uint)nLaenge, values);
+                        nRet = CKTCommPInvoke.KTCommPIReadHRBlock((uint)nStart, (uint)nLaenge, values);
                         Buffer.BlockCopy(values, 0, m_ktsppscm.m_aDatentraegerabbild, n * 2, Math.Min(m_ktsppscm.m_aDatentraegerabbild.Length, nLaenge * 2));
                     }
                     else
@@ -263,11 +258,11 @@ namespace IXRIRIO.KTSPPSCM2
                         // must hold at least nLaenge*2 bytes, e.g. 4096 for 2048 words.
                         if (gerät[2] < 154) nLaenge = 2000;
                         ushort[] values = new ushort[nLaenge];
-                        block += CKTCommPInvoke.KTCommPIReadHRBlock((uint)nStart, (uint)nLaenge, values);
+                        nRet += CKTCommPInvoke.KTCommPIReadHRBlock((uint)nStart, (uint)nLaenge, values);
                         Buffer.BlockCopy(values, 0, m_ktsppscm.m_aDatentraegerabbild, 0, nLaenge * 2);
                     }
-                    // block is 0 only when the read reported success.
-                    if (block == 0)  // ok
+                    // nRet is 0 only when the read reported success.
+                    if (nRet == 0)  // ok
                     {
                         // Byte 0 holds the flag value 2 and the image follows from offset 1, so
                         // image offset k is file offset k+1.
@@ -335,7 +330,7 @@ namespace IXRIRIO.KTSPPSCM2
                     if (param.id == "0")
                     {
                         param.data = "";
-                        param.errorEnum = 0;
+                        param.errorEnum = RWParameterErrorEnum.Ok;
                         param.errorText = null;
                         param.timeStamp = CPerformanceCounter.getAbsoluteMS();
                     }
@@ -374,7 +369,7 @@ namespace IXRIRIO.KTSPPSCM2
                                 ktCommItem.m_hwversion = gerät[3];
                                 // Holding-register items go to the HR block list, and all others
                                 // go to the coil list.
-                                if (ktCommItem.m_MDBtype == FunctionCode.READ_HOLDING_REGISTERS)
+                                if (ktCommItem.m_MDBtype == MDBTYPE.HR)
                                 {
                                     ktCommItem.AddRegistersToBlocks(ref this.m_55xxHRBlocks);
                                 }

@@ -106,7 +106,7 @@ namespace IXRIRIO.KTSPPSCM2
             // A second call would add the registers again, so the call is logged and ignored.
             if (m_bInitialized)
             {
-                m_Logger.Log("initialize item:" + id + " already initialized", 0xa);
+                m_Logger.Log("initialize item:" + id + " already initialized", 10);
                 return;
             }
 
@@ -170,9 +170,9 @@ namespace IXRIRIO.KTSPPSCM2
             // Always 2 here, because this path only runs for firmware 121 or later.
             SPM_FACTOR = m_version < 121 ? 1 : 2;
 
-            m_Logger.Log("initialize 1", 0xa);
+            m_Logger.Log("initialize 1", 10);
             copyDBData(dbEntry);
-            m_Logger.Log("initialize 2", 0xa);
+            m_Logger.Log("initialize 2", 10);
             m_strID = id;
 
             try
@@ -191,8 +191,8 @@ namespace IXRIRIO.KTSPPSCM2
                 m_bLowByte = ((numShift == 0) || (nPos == 0));
                 m_bLowByte1 = true;
 
-                m_Logger.Log("initialize 3 item:" + m_strID + "  strType : " + strType + " strSubType:" + strSubType, 0xa);
-                m_Logger.Log("initialize 3 item:" + m_strID + "  strType : " + strType + " strSubType:" + strSubType, 0xa);
+                m_Logger.Log("initialize 3 item:" + m_strID + "  strType : " + strType + " strSubType:" + strSubType, 10);
+                m_Logger.Log("initialize 3 item:" + m_strID + "  strType : " + strType + " strSubType:" + strSubType, 10);
                 int numOdSet = 0;
                 // A subtype can carry a second byte position after a comma, as in "3,12"; only the
                 // error-code type uses it.
@@ -225,7 +225,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 0:
                         {
                             m_type = DataType.ByteNoOffset;
-                            uint uiPOS = (uint)(((long)(nPos - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             // The mask keeps the byte this item does not own. 0xFF00 keeps the
                             // high byte when the item writes the low byte; 0x00FF does the
@@ -237,7 +237,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 1:
                     {
                         m_type = DataType.Byte;
-                        uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                        uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                         m_registers.Add(uiPOS);
                         m_masks.Add(m_bLowByte ? (ushort)0xFF00u : (ushort)0xFFu);
                         m_bMustReadBeforeWrite = true;
@@ -246,7 +246,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 21:
                         {
                             m_type = DataType.ByteWMZ1ModeOrTariff;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             // This keeps the other byte and every bit of this byte except bit
                             // nSub. Example: low byte, nSub 2 gives 0xFF00 | ~0x0004 = 0xFFFB.
@@ -257,7 +257,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 2:
                         {
                             m_type = DataType.Int16Intel;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             // A 16-bit value that starts in a high byte spans two registers: the
                             // high byte of uiPOS and the low byte of uiPOS+1. Each register then
@@ -280,10 +280,10 @@ namespace IXRIRIO.KTSPPSCM2
                     case 5:
                         {
                             m_type = DataType.ErrMsgCodeFrom2Reg;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             // The error code uses two registers, one at the main position and one
                             // at the position after the comma. Each position takes its own shift.
-                            uint uiPOS1 = (uint)(((long)((nSecondPos + numOdSet) - nSecondPos % SPM_FACTOR) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS1 = (uint)((nSecondPos + numOdSet - nSecondPos % SPM_FACTOR) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             m_registers.Add(uiPOS1);
                             // Both registers keep every bit except bit nSub.
@@ -323,7 +323,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 3:
                         {
                             m_type = DataType.ByteTemp;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             m_masks.Add(m_bLowByte ? (ushort)0xFF00u : (ushort)0xFFu);
                             m_bMustReadBeforeWrite = true;
@@ -332,7 +332,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 4:
                         {
                             m_type = DataType.ByteRoomRef;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             m_masks.Add(m_bLowByte ? (ushort)0xFF00u : (ushort)0xFFu);
                             m_bMustReadBeforeWrite = true;
@@ -341,7 +341,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 10:
                         {
                             m_type = DataType.DayOfYear;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             if (!m_bLowByte)
                             {
@@ -359,7 +359,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 15:
                         {
                             m_type = DataType.Text;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             // For text and byte arrays nSub is the byte length.
                             if (nSub == 1)
                             {
@@ -435,7 +435,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 16:
                         {
                             m_type = DataType.ByteArray;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             if (nSub == 1)
                             {
                                 numRegisters = 1;
@@ -501,7 +501,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 17:
                         {
                             m_type = DataType.Int16IntelElement;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             if (!m_bLowByte)
                             {
@@ -519,7 +519,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 18:
                         {
                             m_type = DataType.ArrayOf12Bytes;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             // Twelve bytes fill 6 registers. A high-byte start needs a seventh
                             // register for the last byte.
                             numRegisters = 6 + (!m_bLowByte ? 1 : 0);
@@ -576,7 +576,7 @@ namespace IXRIRIO.KTSPPSCM2
                     case 20:
                         {
                             m_type = DataType.BitsInByte;
-                            uint uiPOS = (uint)(((long)((nPos + numOdSet) - numShift) / (long)SPM_FACTOR) + (long)SPM_OFFSET);
+                            uint uiPOS = (uint)((nPos + numOdSet - numShift) / SPM_FACTOR + SPM_OFFSET);
                             m_registers.Add(uiPOS);
                             // Bits 8 and above index the full 16-bit register directly, so no byte
                             // selection and no prior read are needed.
@@ -948,7 +948,7 @@ namespace IXRIRIO.KTSPPSCM2
             }
             catch (Exception err)
             {
-                m_Logger.Log("tom was hast du denn gemacht >> " + err.Message + err.StackTrace, 0xa);
+                m_Logger.Log("tom was hast du denn gemacht >> " + err.Message + err.StackTrace, 10);
             }
         }
 
@@ -996,7 +996,7 @@ namespace IXRIRIO.KTSPPSCM2
 
             // Old firmware always gives Modbus-register items their own block; the first item in
             // an empty list also starts a block.
-            if ((theList.Count == 0) || (((m_type == DataType.Int16IntelMDBReg) || (m_type == DataType.Int16IntelMDBSollIst)) && (m_version < 0xb9)))
+            if ((theList.Count == 0) || (((m_type == DataType.Int16IntelMDBReg) || (m_type == DataType.Int16IntelMDBSollIst)) && (m_version < 185)))
             {
                 block = new C55xxBlock();
                 if (m_registers.Count == 0)
@@ -1010,7 +1010,7 @@ namespace IXRIRIO.KTSPPSCM2
                 m_registers.Sort();
                 // Before firmware 185 the block is exactly the item's register span. Later
                 // firmware uses the predefined block table that contains the first register.
-                if (m_version < 0xb9)
+                if (m_version < 185)
                 {
                     block.nStart = (int)m_registers[0];
                     block.nEnd = (int)m_registers[m_registers.Count - 1];
@@ -1042,13 +1042,13 @@ namespace IXRIRIO.KTSPPSCM2
                 // item.
                 for (int i = 0; i < m_registers.Count; i++)
                 {
-                    m_BlockMap.Add((uint)m_registers[i], block);
+                    m_BlockMap.Add(m_registers[i], block);
                 }
                 m_Logger.Log("AddRegistersToBlocks : a new block start=" + block.nStart.ToString() + "  end=" + block.nEnd.ToString(), 10);
             }
             else
             {
-                bool flag = false;
+                bool bFound = false;
                 m_Logger.Log("AddRegistersToBlocks : stage 2 at item : " + m_strID, 10);
                 // The first block that covers the whole sorted range is reused, so items in the
                 // same region share one read buffer.
@@ -1062,22 +1062,22 @@ namespace IXRIRIO.KTSPPSCM2
                         {
                             m_Logger.Log("AddRegistersToBlocks : COILS BLock[start = " + block2.nStart.ToString() + ",  end =  " + block2.nEnd.ToString() + "]", 10);
                         }
-                        flag = true;
+                        bFound = true;
                         for (int j = 0; j < m_registers.Count; j++)
                         {
-                            this.m_BlockMap.Add((uint)m_registers[j], block2);
+                            this.m_BlockMap.Add(m_registers[j], block2);
                         }
                         // The timestamp is set just outside the decay window, so the next ReadData
                         // of that block goes to the device.
-                        block2.timeStamp = CPerformanceCounter.getAbsoluteMS() - 5000L;
+                        block2.timeStamp = CPerformanceCounter.getAbsoluteMS() - DECAY_TIME;
                     }
-                    if (flag)
+                    if (bFound)
                     {
                         break;
                     }
                 }
-                m_Logger.Log("AddRegistersToBlocks : stage 3 at item : " + m_strID + "  found =" + flag.ToString(), 10);
-                if (!flag)
+                m_Logger.Log("AddRegistersToBlocks : stage 3 at item : " + m_strID + "  found =" + bFound.ToString(), 10);
+                if (!bFound)
                 {
                     block = new C55xxBlock();
                     m_registers.Sort();
@@ -1120,9 +1120,9 @@ namespace IXRIRIO.KTSPPSCM2
                     theList.Add(block);
                     for (int j = 0; j < m_registers.Count; j++)
                     {
-                        this.m_BlockMap.Add((uint)m_registers[j], block);
+                        this.m_BlockMap.Add(m_registers[j], block);
                     }
-                    flag = true;
+                    bFound = true;
                 }
             }
         }
@@ -1153,14 +1153,14 @@ namespace IXRIRIO.KTSPPSCM2
                     m_Logger.Log("AddDataToBlocks 3 length=" + block.data.Length.ToString()+" regigiter - aBlockstart =" + ((int)(uiRegister) - block.nStart).ToString(), 10);
                     // The buffer may be shorter than the register offset, for example before the
                     // first read. It grows and the new cells are zeroed.
-                    if (block.data.Length < ((long)uiRegister - (long)block.nStart)+1)
+                    if (block.data.Length < (uiRegister - block.nStart) + 1)
                     {
                         m_Logger.Log("AddDataToBlocks 3.5 item " + m_strID + " will assert unconditionaly", 10);
                         int nOldLength = block.data.Length;
                         Array.Resize(ref block.data, (int)uiRegister - block.nStart + 1);
-                        block.data[(long)uiRegister - (long)block.nStart] = (0);
+                        block.data[uiRegister - block.nStart] = 0;
                         Array.Resize(ref block.modified, (int)uiRegister - block.nStart + 1);
-                        block.modified[(long)uiRegister - (long)block.nStart] = 0;
+                        block.modified[uiRegister - block.nStart] = 0;
                         m_Logger.Log("AddDataToBlocks Block[" + block.nStart.ToString() + ", " + block.nEnd.ToString() + "]" + "  Old Length = " + nOldLength.ToString() +
                             " new length = "+ block.data.Length.ToString(), 10);
 
@@ -1241,7 +1241,6 @@ namespace IXRIRIO.KTSPPSCM2
             bool bReadBlock = true;
             foreach (KeyValuePair<uint, C55xxBlock> pairblock in m_BlockMap)
             {
-                uint pos = pairblock.Key;
                 C55xxBlock block = pairblock.Value;
                 bRead = false;
                 bReadBlock = true;
@@ -1322,7 +1321,7 @@ namespace IXRIRIO.KTSPPSCM2
                         }
                         else
                         {
-                            if ((m_version >= 0xb9) || ((block.data.Length < 2) && (m_type == DataType.Int16IntelMDBReg)) || (m_registers[0] >= 4000))
+                            if ((m_version >= 185) || ((block.data.Length < 2) && (m_type == DataType.Int16IntelMDBReg)) || (m_registers[0] >= 4000))
                             {
                                 // With offset 4000, blocks starting after half of MAX_EEPROM are
                                 // skipped and count as success. Example: MAX_EEPROM 2800 allows
@@ -1399,7 +1398,7 @@ namespace IXRIRIO.KTSPPSCM2
                     else
                     {
                         m_registers.Sort();
-                        if (m_version >= 0xb9 || (m_registers[0] >= SPM_OFFSET))
+                        if (m_version >= 185 || (m_registers[0] >= SPM_OFFSET))
                         {
                             // With offset 4000 only coil blocks starting at 69 or below are read;
                             // others are skipped as success.
@@ -1445,7 +1444,7 @@ namespace IXRIRIO.KTSPPSCM2
                         int numOffset = 0;
                         for (int i = 0; i < m_registers.Count; i++)
                         {
-                            m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + ((uint)m_registers[i] - block.nStart).ToString(), 10);
+                            m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + (m_registers[i] - block.nStart).ToString(), 10);
                             // Only registers inside this block are copied; the others are handled
                             // in a later pass of the block loop.
                             if ((block.nStart <= (int)m_registers[i]) && (block.nEnd >= (int)m_registers[i]))
@@ -1454,9 +1453,9 @@ namespace IXRIRIO.KTSPPSCM2
                                 {
                                     m_DataMap.Remove(m_registers[i]);
                                 }
-                                m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + ((uint)m_registers[i] - block.nStart).ToString(), 10);
-                                m_DataMap.Add(m_registers[i], block.data[(uint)m_registers[i] - block.nStart]);
-                                m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData    register: " + (m_registers[i]).ToString() + " data: " + block.data[(uint)m_registers[i] - block.nStart].ToString(), 10);
+                                m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + (m_registers[i] - block.nStart).ToString(), 10);
+                                m_DataMap.Add(m_registers[i], block.data[m_registers[i] - block.nStart]);
+                                m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData    register: " + (m_registers[i]).ToString() + " data: " + block.data[m_registers[i] - block.nStart].ToString(), 10);
 
                             }
                             numOffset++;
@@ -1509,7 +1508,6 @@ namespace IXRIRIO.KTSPPSCM2
                 }
                 foreach (KeyValuePair<uint, C55xxBlock> pairblock in m_BlockMap)
                 {
-                    uint pos = pairblock.Key;
                     C55xxBlock block = pairblock.Value;
                     bRead = false;
                     bReadBlock = true;
@@ -1521,8 +1519,6 @@ namespace IXRIRIO.KTSPPSCM2
                     }
                     if ((CPerformanceCounter.getAbsoluteMS() - block.timeStamp) >= DECAY_TIME)
                     {
-                        // This local is never used; the block buffer is replaced by a new one.
-                        ushort[] data = new ushort[block.nEnd - block.nStart + 1];
                         block.data = new ushort[block.nEnd - block.nStart + 1];
                         block.modified = new byte[block.nEnd - block.nStart + 1];
 
@@ -1563,7 +1559,7 @@ namespace IXRIRIO.KTSPPSCM2
                         {
                             m_registers.Sort();
 
-                            if (m_version >= 0xb9)
+                            if (m_version >= 185)
                             {
                                 if (SPM_OFFSET != 4000 || (SPM_OFFSET == 4000 && block.nStart <= 69))
                                 {
@@ -1613,16 +1609,16 @@ namespace IXRIRIO.KTSPPSCM2
                             int numOffset = 0;
                             for (int i = 0; i < m_registers.Count; i++)
                             {
-                                m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + ((uint)m_registers[i] - block.nStart).ToString(), 10);
+                                m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + (m_registers[i] - block.nStart).ToString(), 10);
                                 if ((block.nStart <= (int)m_registers[i]) && (block.nEnd >= (int)m_registers[i]))
                                 {
                                     if (m_DataMap.ContainsKey(m_registers[i]))
                                     {
                                         m_DataMap.Remove(m_registers[i]);
                                     }
-                                    m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + ((uint)m_registers[i] - block.nStart).ToString(), 10);
-                                    m_DataMap.Add(m_registers[i], block.data[(uint)m_registers[i] - block.nStart]);
-                                    m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData    register: " + (m_registers[i]).ToString() + " data: " + block.data[(uint)m_registers[i] - block.nStart].ToString(), 10);
+                                    m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData  data index: " + (m_registers[i] - block.nStart).ToString(), 10);
+                                    m_DataMap.Add(m_registers[i], block.data[m_registers[i] - block.nStart]);
+                                    m_Logger.Log("CKTCommItem : id: " + m_strID + " ReadData    register: " + (m_registers[i]).ToString() + " data: " + block.data[m_registers[i] - block.nStart].ToString(), 10);
 
                                 }
                                 numOffset++;
@@ -1666,7 +1662,6 @@ namespace IXRIRIO.KTSPPSCM2
 
             foreach (KeyValuePair<uint, C55xxBlock> pairblock in m_BlockMap)
             {
-                uint pos = pairblock.Key;
                 C55xxBlock block = pairblock.Value;
                 nRet = 1;
                 // A skipped block keeps nRet at 1, so it counts as written.
@@ -1681,7 +1676,7 @@ namespace IXRIRIO.KTSPPSCM2
                         m_Logger.Log("CKTCommItem : WriteData HR 1 bInforce=" + bInforce.ToString(), 10);
                         // Newer firmware writes from the block buffer, except for single Modbus
                         // registers, which take the per-register path.
-                        if (m_version >= 0xb9 && m_type != DataType.Int16IntelMDBReg)
+                        if (m_version >= 185 && m_type != DataType.Int16IntelMDBReg)
                         {
                             if (SPM_OFFSET != 4000 || (SPM_OFFSET == 4000 && block.nStart <= SPM_OFFSET + MAX_EEPROM/2))
                             {
@@ -1708,7 +1703,7 @@ namespace IXRIRIO.KTSPPSCM2
                                     foreach(var rspb in m_registers)
                                     {
                                         ushort[] writeData = new ushort[1];
-                                        int dataStart = (int)((uint)rspb - block.nStart);
+                                        int dataStart = (int)(rspb - block.nStart);
                                         writeData[0] = block.data[dataStart];
                                         int nRegisterRet = CKTCommPInvoke.KTCommPIWriteHRBlock(
                                             rspb,
@@ -1750,10 +1745,10 @@ namespace IXRIRIO.KTSPPSCM2
                             for (int i = 0; i < m_registers.Count; i++)
                             {
                                 ushort[] writeData = new ushort[1];
-                                int nstart = (int)((uint)m_registers[i] - block.nStart);
+                                int nstart = (int)(m_registers[i] - block.nStart);
                                 writeData[0] = block.data[nstart];
                                 nRet = CKTCommPInvoke.KTCommPIWriteHRBlock(
-                                    (uint)m_registers[i],
+                                    m_registers[i],
                                     (uint)1,
                                     writeData);
                                 if (nRet == -1 | nRet == -2 | nRet == -3)
@@ -1782,10 +1777,10 @@ namespace IXRIRIO.KTSPPSCM2
                         {
                             ushort[] writeData = new ushort[1];
                             // Coil items write only their first coil.
-                            int nstart = (int)((uint)m_registers[0] - block.nStart);
+                            int nstart = (int)(m_registers[0] - block.nStart);
                             writeData[0] = block.data[nstart];
                             nRet = CKTCommPInvoke.KTCommPIWriteCoilBlock(
-                                (uint)m_registers[0],
+                                m_registers[0],
                                 (uint)1,
                                 writeData);
                             m_Logger.Log("CKTCommItem : WriteData Coil 1", 10);
@@ -1826,7 +1821,7 @@ namespace IXRIRIO.KTSPPSCM2
                 {
                     // After a block write the block is marked fresh, so the next read within
                     // DECAY_TIME reuses the written buffer.
-                    if (m_version >= 0xb9 && m_type != DataType.Int16IntelMDBReg)
+                    if (m_version >= 185 && m_type != DataType.Int16IntelMDBReg)
                     {
                         block.timeStamp = CPerformanceCounter.getAbsoluteMS();
                     }
@@ -3418,11 +3413,11 @@ namespace IXRIRIO.KTSPPSCM2
         {
             try
             {
-                int num = 1;
+                int month = 1;
                 int days = 0;
-                while (num < nMonth)
+                while (month < nMonth)
                 {
-                    days += DateTime.DaysInMonth(DateTime.Now.Year, num++);
+                    days += DateTime.DaysInMonth(DateTime.Now.Year, month++);
                 }
                 days += nDay;
                 strDatex = days.ToString();
@@ -3498,7 +3493,6 @@ namespace IXRIRIO.KTSPPSCM2
         {
             foreach (KeyValuePair<uint, C55xxBlock> pair in m_BlockMap)
             {
-                uint key = pair.Key;
                 return (ushort)(pair.Value.nStart);
             }
             return 40000;
