@@ -277,7 +277,7 @@ namespace IXRIRIO.Tests
                 Thread.Sleep(10);
             }
 
-            Assert.Equal(RWParameterErrorEnum.kOK, l_parameters[1].errorEnum);
+            Assert.Equal(RWParameterErrorEnum.Ok, l_parameters[1].errorEnum);
             Assert.Equal("4660", l_parameters[1].data);
         }
 

@@ -1,15 +1,11 @@
 namespace IXRIRIO.BaseInterfacesAndTypes
 {
     /// <summary>
-    /// Result category of one parameter read or write. 0 means success; Ok, NoError, kOK and
-    /// IsOK are names of that one value.
+    /// Result category of one parameter read or write. Ok (0) means success.
     /// </summary>
     public enum RWParameterErrorEnum
     {
         Ok = 0,
-        NoError = 0,
-        kOK = 0,
-        IsOK = 0,
         /// <summary>
         /// errorText holds a description for the user.
         /// </summary>
